@@ -1,0 +1,10 @@
+namespace CalvaLor
+{
+	/// <summary>
+	/// A unit of work with a single entry point.
+	/// </summary>
+	public interface ITask
+	{
+		void run ();
+	}
+}
