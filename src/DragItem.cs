@@ -1,5 +1,6 @@
 using UnityEngine;
 using BaaBaaPlane;
+using Env = BaaBaaPlane.Env;
 
 public class DragItem : MonoBehaviour
 {

@@ -1,4 +1,5 @@
 using BaaBaaPlane;
+using Env = BaaBaaPlane.Env;
 using Firebase.Analytics;
 using I2.Loc;
 using CalvaLor;

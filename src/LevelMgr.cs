@@ -9,6 +9,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using CalvaLor;
 using BaaBaaPlane;
+using Env = BaaBaaPlane.Env;
 using BaaBaaPlane.ResConfig;
 
 /// <summary>

@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Spine.Unity;
 using BaaBaaPlane;
+using Env = BaaBaaPlane.Env;
 using CalvaLor;
 using BaaBaaPlane.Stage;
 using BaaBaaPlane.ResConfig;

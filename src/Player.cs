@@ -2,6 +2,7 @@ using UnityEngine;
 using CalvaLor;
 using WelviVio;
 using BaaBaaPlane;
+using Env = BaaBaaPlane.Env;
 
 public class Player : Spaceship {
     public int             	reviveCountUsed;            // 使用的免费复活次数      

@@ -11,6 +11,8 @@ public enum ECameraCtrlType
     WEAK_CAMERA = 3,
     MULTI_PIC = 4,
     TARGET_CAMERA = 5,
+    ECam_FocusNoDir = 6,
+    ECam_Focus = 7,
 }
 /// <summary>
 /// 摄像机参数对象.

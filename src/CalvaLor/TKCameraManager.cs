@@ -16,7 +16,7 @@ namespace CalvaLor
         System.Action _camMovingEvt;
         System.Action _camMovingEixtEvt;
 
-        Coroutine _delayCoro;
+        UnityCoroutine _delayCoro;
 
         public TKCameraController CameraController
         {
@@ -228,7 +228,7 @@ namespace CalvaLor
         /// </summary>
         System.Collections.IEnumerator DlayFocusTarget(TKCameraParams camParams, Transform target)
         {
-            yield return Coroutine.WaitForSeconds(camParams.delay);
+            yield return UnityCoroutine.WaitForSeconds(camParams.delay);
             DoCameraFocusTarget(camParams, target);
         }
     }

@@ -102,7 +102,7 @@ namespace WelviVio
 
         public void SetShake(ShakeAmplitude amplitude)
         {
-            if (amplitude == ShakeAmplitude.Low)
+            if (amplitude == ShakeAmplitude.Slight)
             {
                 Shake = 0.1f;
                 shakeAmount = 0.1f;

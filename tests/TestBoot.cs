@@ -1,0 +1,65 @@
+// Test helpers: a fresh data folder and the game booted the host's way.
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public static class TestBoot
+    {
+        /// <summary>Points GAME_DATA_PATH at a new empty folder and clears the game's static state, as a new process would have it.</summary>
+        public static string FreshData()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
+            ResetStatics();
+            return dir;
+        }
+
+        /// <summary>Boots the game on the current data folder, through the host's boot method.</summary>
+        public static GameObject Boot() => Host.GameHost.Boot();
+
+        /// <summary>A fresh data folder, then boot.</summary>
+        public static GameObject FreshBoot() { FreshData(); return Boot(); }
+
+        /// <summary>Static fields of the game's assembly as a new process has them: value, and whether it was an empty collection.</summary>
+        static readonly List<(FieldInfo field, object value, bool empty)> Initial = Snapshot();
+
+        static List<(FieldInfo, object, bool)> Snapshot()
+        {
+            var list = new List<(FieldInfo, object, bool)>();
+            foreach (var t in typeof(WelviVio.GameLancher).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                try { RuntimeHelpers.RunClassConstructor(t.TypeHandle); } catch (TypeInitializationException) { continue; }
+                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsLiteral) continue;
+                    var v = f.GetValue(null);
+                    list.Add((f, v, v != null && Count(v) == 0));
+                }
+            }
+            return list;
+        }
+        static int Count(object o) => o.GetType().GetProperty("Count")?.GetValue(o) is int n ? n : -1;
+
+        /// <summary>Clears a restart: the static fields of the game's assembly go back to their initial values (collections emptied).</summary>
+        public static void ResetStatics()
+        {
+            foreach (var (f, v, empty) in Initial)
+            {
+                if (!f.IsInitOnly) f.SetValue(null, v);
+                if (empty) v.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(v, null);
+            }
+        }
+
+        public static GameObject Find(string name) => Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+    }
+}
