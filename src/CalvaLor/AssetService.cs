@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -10,7 +11,7 @@ namespace CalvaLor
     /// The asset service: loads (bundle, asset) pairs from the bundles AssetBundleManager locates.
     /// Each open bundle has a LoadedAssetContainer of its handles; a bundle is closed when its last
     /// handle is disposed, unless LoadAssetBundle opened it. Loads finish in Update, so this must sit
-    /// on an active object that lives across scenes.
+    /// on an active object that lives across scenes. Initialize() registers it under IAssetService.
     /// </summary>
     public class AssetService : ServiceBehaviour, IAssetService
     {
@@ -47,6 +48,15 @@ namespace CalvaLor
             {
                 AssetBundleFileLoader.AssetbundleFilesRootPath = AssetBundleFileLoader.GetFilesRelativePath();
             }
+        }
+
+        /// <summary>
+        /// Registers itself under IAssetService, like the other services.
+        /// </summary>
+        protected override IEnumerator BindService()
+        {
+            Services.AddService<IAssetService>(this);
+            yield break;
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace CalvaLor
 {
@@ -154,8 +153,8 @@ namespace CalvaLor
                 }
                 else
                 {
-                    IPAddress[] addresses = Dns.GetHostAddresses(ipOrUrl);
-                    socket = new Socket(SocketType.Stream, ProtocolType.Tcp);
+                    IPAddress address = PickAddress(Dns.GetHostAddresses(ipOrUrl));
+                    socket = new Socket(address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                     socket.NoDelay = true;
                     lock (_lock)
                     {
@@ -166,22 +165,12 @@ namespace CalvaLor
                         }
                         _socket = socket;
                     }
-                    Task connect = socket.ConnectAsync(addresses, port);
-                    int waited = 0;
-                    while (!connect.Wait(1000))
-                    {
-                        if (++waited >= Math.Max(1, timeOutTimes) || !IsCurrent(id))
-                            break;
-                    }
-                    if (!connect.IsCompleted)
-                        error = "connect time out after " + waited + " s";
-                    else if (connect.IsFaulted)
-                        error = "connect failed: " + connect.Exception.GetBaseException().Message;
+                    error = ConnectWithTimeOut(socket, new IPEndPoint(address, port), Math.Max(1, timeOutTimes), id);
                 }
             }
             catch (Exception e)
             {
-                error = "connect failed: " + (e is AggregateException ? e.GetBaseException().Message : e.Message);
+                error = "connect failed: " + e.Message;
             }
 
             SenderThread sender = null;
@@ -219,6 +208,46 @@ namespace CalvaLor
             sender.Start();
             receiveThread.Start();
             Notify(listener, l => l.onReady(this, "ready", id));
+        }
+
+        static IPAddress PickAddress(IPAddress[] addresses)
+        {
+            foreach (IPAddress address in addresses)
+            {
+                if (address.AddressFamily == AddressFamily.InterNetwork)
+                    return address;
+            }
+            return addresses[0];
+        }
+
+        /// <summary>
+        /// A non-blocking connect checked once a second, up to timeOutTimes seconds; null when
+        /// connected, else what went wrong.
+        /// </summary>
+        string ConnectWithTimeOut(Socket socket, IPEndPoint endPoint, int timeOutTimes, int id)
+        {
+            socket.Blocking = false;
+            try
+            {
+                socket.Connect(endPoint);
+            }
+            catch (SocketException e)
+            {
+                if (e.SocketErrorCode != SocketError.WouldBlock && e.SocketErrorCode != SocketError.InProgress)
+                    return "connect failed: " + e.Message;
+            }
+            for (int waited = 0; waited < timeOutTimes && IsCurrent(id); waited++)
+            {
+                if (socket.Poll(1000000, SelectMode.SelectWrite) || socket.Poll(0, SelectMode.SelectError))
+                {
+                    int code = (int)socket.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Error);
+                    if (code != 0)
+                        return "connect failed: " + new SocketException(code).Message;
+                    socket.Blocking = true;
+                    return null;
+                }
+            }
+            return "connect time out after " + timeOutTimes + " s";
         }
 
         void ReceiveThread(ISocketStateListener listener, Socket socket, int id)
@@ -305,8 +334,7 @@ namespace CalvaLor
                 return;
             try
             {
-                if (socket.Connected)
-                    socket.Shutdown(SocketShutdown.Both);
+                socket.Shutdown(SocketShutdown.Both);
             }
             catch (Exception)
             {

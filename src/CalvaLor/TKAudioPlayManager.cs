@@ -60,6 +60,14 @@ namespace CalvaLor
             if (_instance == null)
             {
                 _instance = this;
+                // AudioPlay and ClickAudioPlay play through these hooks; there is no Wwise here.
+                TKPluginAudioPlayDelegate.PreLoadAudioClipFunc = PreLoadAudioClip;
+                TKPluginAudioPlayDelegate.StopAudioFuncByClip = Stop;
+                TKPluginAudioPlayDelegate.StopAudioFuncByName = Stop;
+                TKPluginAudioPlayDelegate.PlayAudioClipBackMusicFunc = PlayBackMusic;
+                TKPluginAudioPlayDelegate.PlayAudioClipFunc = Play;
+                TKPluginAudioPlayDelegate.PlayAssetBackMusicFunc = PlayBackMusic;
+                TKPluginAudioPlayDelegate.PlayAssetAudioFunc = Play;
             }
         }
 

@@ -1,0 +1,60 @@
+using System.Collections;
+using UnityEngine;
+
+namespace CalvaLor
+{
+    /// <summary>
+    /// Base of the app object. On wake it sets up the system manager (with the app's PopList for
+    /// system dialogs) and the services the stages fetch: the asset service with its manifest, the
+    /// scene loader, the stage runner and the camera manager.
+    /// </summary>
+    public class TKApplication : TKBehaviour
+    {
+        /// <summary>
+        /// Writable root of the app's files, ending in '/'.
+        /// </summary>
+        public static string StoragePath
+        {
+            get { return UnityEngine.Application.persistentDataPath + "/"; }
+        }
+
+        /// <summary>
+        /// Folder of the bundles shipped with the app.
+        /// </summary>
+        public static string AssetPath
+        {
+            get { return UnityEngine.Application.streamingAssetsPath; }
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+
+            var systemManager = gameObject.AddComponent<SystemManager>();
+            systemManager.Initialize(transform.Find("PopList"));
+
+            var assetService = gameObject.AddComponent<AssetService>();
+            RunNow(assetService.Initialize());
+            assetService.LoadAssetDatabase();
+
+            RunNow(gameObject.AddComponent<SceneLoader>().Initialize());
+            Services.AddService<IStageRunner>(new StageRunner());
+            RunNow(gameObject.AddComponent<TKCameraManager>().Initialize());
+        }
+
+        /// <summary>
+        /// Runs a service's set-up to its end before the app goes on.
+        /// </summary>
+        static void RunNow(IEnumerator routine)
+        {
+            while (routine.MoveNext())
+            {
+                var nested = routine.Current as IEnumerator;
+                if (nested != null)
+                {
+                    RunNow(nested);
+                }
+            }
+        }
+    }
+}
