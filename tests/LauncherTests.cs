@@ -30,6 +30,17 @@ namespace Tests
         static long Crc(byte[] bytes) { var c = new Crc32(); c.Update(bytes); return c.Value; }
 
         [Fact]
+        public void WithoutAnAssemblyTheLauncherStartsTheAppFromThePackage()
+        {
+            var launcher = TestBoot.FreshBoot();
+            Engine.Run(0.5f);
+            Assert.Null(launcher.GetComponent<GameLancher>());
+            Assert.NotNull(launcher.GetComponent<BaaBaaPlane.App.Application>());
+            Assert.Equal("Assembly file not exist", launcher.GetComponent<AssemblyLoader>().AssemblyError);
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "external", "Game", "GameLancherLog.txt")));
+        }
+
+        [Fact]
         public void HotUpdateAssemblyWithMatchingCrcIsLoadedInsteadOfThePackage()
         {
             TestBoot.FreshData();

@@ -12,10 +12,10 @@ namespace CalvaLor
     /// </summary>
     public class Decoder
     {
-        public const int HeadSize = 4;
-        public const int IdSize = 4;
+        const int HeadSize = 4;
+        const int IdSize = 4;
         /// <summary>A length above this is taken as a broken stream.</summary>
-        public const int MaxFrameSize = 16 * 1024 * 1024;
+        const int MaxFrameSize = 16 * 1024 * 1024;
 
         private readonly object _lock = new object();
         private List<DecoderData> _msgQueue = new List<DecoderData>();

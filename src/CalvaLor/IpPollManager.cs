@@ -13,7 +13,7 @@ namespace CalvaLor
     /// </summary>
     public class IpPollManager
     {
-        public const string ServerVariable = "GAME_SERVER";
+        const string ServerVariable = "GAME_SERVER";
 
         private static IpPollManager _instance;
         public static IpPollManager Instance

@@ -20,7 +20,7 @@ namespace CalvaLor
         private readonly Thread _thread;
         private bool _stop;
 
-        public SenderThread(SocketConnection connection, Socket socket, ISocketStateListener listener, int socketID)
+        internal SenderThread(SocketConnection connection, Socket socket, ISocketStateListener listener, int socketID)
         {
             _connection = connection;
             _socket = socket;
@@ -31,7 +31,7 @@ namespace CalvaLor
             _thread.Name = "SocketSend" + socketID;
         }
 
-        public void Start()
+        internal void Start()
         {
             _thread.Start();
         }
@@ -55,7 +55,7 @@ namespace CalvaLor
         /// <summary>
         /// Ends the thread, dropping what is still queued, and waits for it.
         /// </summary>
-        public void Stop()
+        internal void Stop()
         {
             lock (_lock)
             {

@@ -14,7 +14,7 @@ namespace CalvaLor
     /// </summary>
     public class SocketConnection
     {
-        public const int ReceiveBufferSize = 64 * 1024;
+        const int ReceiveBufferSize = 64 * 1024;
         const int JoinTimeOutMs = 2000;
 
         static int s_LastSocketID = 0;
@@ -34,7 +34,7 @@ namespace CalvaLor
         public SenderThread Sender_Thread { get; private set; }
 
         /// <summary>
-        /// Readies the connection for the next ConnectServer.
+        /// Readies the receive buffer for the next ConnectServer.
         /// </summary>
         public void Init()
         {
@@ -42,7 +42,6 @@ namespace CalvaLor
             {
                 if (_receiveBuffer == null)
                     _receiveBuffer = new byte[ReceiveBufferSize];
-                _closing = false;
             }
         }
 
@@ -83,8 +82,10 @@ namespace CalvaLor
             int id = Interlocked.Increment(ref s_LastSocketID);
             lock (_lock)
             {
+                // A new id with the flag cleared: threads of earlier sockets stay silent.
                 _listener = listener;
                 _socketID = id;
+                _closing = false;
             }
             Notify(listener, l => l.onCreate(this, "create socket for " + ipOrUrl + ":" + port, id));
             Thread thread = new Thread(() => ConnectThread(listener, id, ipOrUrl, port, timeOutTimes));

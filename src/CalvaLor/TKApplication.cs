@@ -6,7 +6,7 @@ namespace CalvaLor
     /// <summary>
     /// Base of the app object. On wake it sets up the system manager (with the app's PopList for
     /// system dialogs) and the services the stages fetch: the asset service with its manifest, the
-    /// scene loader, the stage runner and the camera manager.
+    /// scene loader, the stage runner, the camera manager, the event service and the shader manager.
     /// </summary>
     public class TKApplication : TKBehaviour
     {
@@ -40,6 +40,11 @@ namespace CalvaLor
             RunNow(gameObject.AddComponent<SceneLoader>().Initialize());
             Services.AddService<IStageRunner>(new StageRunner());
             RunNow(gameObject.AddComponent<TKCameraManager>().Initialize());
+            RunNow(gameObject.AddComponent<EventManager>().Initialize());
+            // The shader manager registers once the based shaders have loaded, in a later frame.
+            StartCoroutine(gameObject.AddComponent<ShaderManager>().Initialize());
+            // Script binders get their proxies from here (see ScriptBehaviourProxy).
+            WelviVio.ScriptBinding.ScriptBehaviourBinder.proxyCreator = WelviVio.ScriptBinding.ScriptBehaviourProxy.Create;
         }
 
         /// <summary>

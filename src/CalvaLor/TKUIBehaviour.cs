@@ -13,6 +13,12 @@ namespace CalvaLor
     {
         const BindingFlags MemberFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
+        protected override void Awake()
+        {
+            base.Awake();
+            InitObjectProperty();
+        }
+
         /// <summary>
         /// Binds this behaviour's own members to its own children.
         /// </summary>
@@ -36,15 +42,6 @@ namespace CalvaLor
                     if (attr != null && property.CanWrite)
                     {
                         property.SetValue(target, FindObject(root, attr.Name, property.PropertyType));
-                    }
-                }
-
-                foreach (FieldInfo field in type.GetFields(MemberFlags | BindingFlags.DeclaredOnly))
-                {
-                    var attr = field.GetCustomAttribute<UIObjectAttribute>();
-                    if (attr != null)
-                    {
-                        field.SetValue(target, FindObject(root, attr.Name, field.FieldType));
                     }
                 }
             }

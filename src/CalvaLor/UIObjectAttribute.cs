@@ -6,7 +6,7 @@ namespace CalvaLor
     /// Binds a member to the child object of that name in the loaded prefab (see
     /// TKUIBehaviour.InitObjectProperty).
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Property)]
     public class UIObjectAttribute : Attribute
     {
         public UIObjectAttribute(string name)

@@ -407,7 +407,7 @@ namespace UnityEngine
                 foreach (var c in go._components)
                 {
                     if (c is UI.Text t && t.enabled && Visible(go)) { line = go.name + ": " + t.text; break; }
-                    if ((c is Renderer r && r.enabled) || (c is UI.Graphic g && g.enabled && Visible(go))) line = go.name;
+                    if ((c is Renderer r && r.enabled) || (c is UI.Graphic g && g.enabled && Visible(go) && g.DrawsSomething())) line = go.name;
                 }
                 if (line != null) sb.AppendLine(line);
             }

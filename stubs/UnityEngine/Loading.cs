@@ -254,6 +254,8 @@ namespace UnityEngine.SceneManagement
                     activeSceneChanged?.Invoke(old, _active);
                 }
                 sceneLoaded?.Invoke(p.scene, p.mode);
+                foreach (var go in Engine.AllGameObjects())
+                    foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.SendMessageTo(mb, "OnLevelWasLoaded", p.scene.buildIndex);
                 p.op?.Complete();
             }
         }

@@ -10,8 +10,8 @@ namespace BaaBaaPlane.GameSystem
 {
     /// <summary>
     /// The game's own start on the app object: the audio manager with the saved sound settings, the
-    /// server config (from the address GAME_CONFIG_URL names, a file or a URL, when set), then the
-    /// logo stage.
+    /// ad manager, the server config (from the address GAME_CONFIG_URL names, a file or a URL, when
+    /// set), then the logo stage.
     /// </summary>
     public class QQGameSystem : MonoBehaviour
     {
@@ -20,6 +20,7 @@ namespace BaaBaaPlane.GameSystem
             var audio = gameObject.AddComponent<TKAudioPlayManager>();
             audio.canPlayBackMusic = Setting.Music;
             audio.canPlayEffectMusic = Setting.Sound;
+            gameObject.AddComponent<AdMgr>();
 
             StartCoroutine(LoadConfigAndShowLogo());
         }

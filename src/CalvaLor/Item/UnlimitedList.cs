@@ -283,7 +283,7 @@ namespace CalvaLor.Item
                 // the first row starting beyond the view end.
                 if ((position + itemsize * _directionFactor) * _directionFactor > show_pixel_min)
                 {
-                    if (position * _directionFactor * _directionFactor > show_pixel_max * _directionFactor)
+                    if (position * _directionFactor > show_pixel_max * _directionFactor)
                     {
                         break;
                     }

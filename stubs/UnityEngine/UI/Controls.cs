@@ -218,8 +218,28 @@ namespace UnityEngine.UI
         public void AddOptions(List<string> o) { options.AddRange(o.Select(x => new OptionData(x))); RefreshShownValue(); }
         public void AddOptions(List<Sprite> o) { options.AddRange(o.Select(x => new OptionData(x))); RefreshShownValue(); }
         public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
-        public void Show() { }
-        public void Hide() { }
+        protected internal class DropdownItem : MonoBehaviour { public Text text; public Image image; public Toggle toggle; public RectTransform rectTransform => transform as RectTransform; }
+        readonly List<DropdownItem> _items = new List<DropdownItem>();
+        protected virtual DropdownItem CreateItem(DropdownItem itemTemplate)
+        {
+            var item = Instantiate(itemTemplate);
+            item.transform.SetParent(itemTemplate.transform.parent, false);
+            return item;
+        }
+        /// <summary>Opens the list: one item from the template's DropdownItem for each option.</summary>
+        public void Show()
+        {
+            var itemTemplate = template != null ? template.GetComponentInChildren<DropdownItem>(true) : null;
+            if (itemTemplate == null || _items.Count > 0) return;
+            foreach (var option in options)
+            {
+                var item = CreateItem(itemTemplate);
+                if (item.text != null) item.text.text = option.text;
+                item.gameObject.SetActive(true);
+                _items.Add(item);
+            }
+        }
+        public void Hide() { foreach (var item in _items) if (item) Destroy(item.gameObject); _items.Clear(); }
         public virtual void OnPointerClick(PointerEventData e) => Show();
     }
 

@@ -55,7 +55,17 @@ namespace UnityEngine.UI
         public virtual bool Raycast(Vector2 sp, Camera cam) => raycastTarget;
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
         public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) => canvasRenderer.SetColor(c);
-        protected virtual void OnPopulateMesh(VertexHelper vh) { }
+        /// <summary>A quad over the rect, as a plain graphic draws.</summary>
+        protected virtual void OnPopulateMesh(VertexHelper vh)
+        {
+            vh.Clear();
+            var r = rectTransform != null ? rectTransform.rect : new Rect(0, 0, 1, 1);
+            vh.AddVert(new Vector3(r.xMin, r.yMin), color, Vector2.zero); vh.AddVert(new Vector3(r.xMin, r.yMax), color, Vector2.up);
+            vh.AddVert(new Vector3(r.xMax, r.yMax), color, Vector2.one); vh.AddVert(new Vector3(r.xMax, r.yMin), color, Vector2.right);
+            vh.AddTriangle(0, 1, 2); vh.AddTriangle(2, 3, 0);
+        }
+        /// <summary>Whether the graphic puts anything on the screen (the engine stand-in's ScreenText asks).</summary>
+        internal bool DrawsSomething() { var vh = new VertexHelper(); try { OnPopulateMesh(vh); } catch (Exception) { return true; } return vh.currentVertCount > 0; }
         protected virtual void UpdateGeometry() { var vh = new VertexHelper(); OnPopulateMesh(vh); foreach (var m in GetComponents<IMeshModifier>()) m.ModifyMesh(vh); }
         protected virtual void UpdateMaterial() { }
         public virtual void GraphicUpdateComplete() { }
