@@ -213,9 +213,6 @@ namespace Tests
         public void RemoteImagesLoadThroughTheDiskAndMemoryCache()
         {
             Boot();
-            // Until the boot chain creates it, the service is added as the app's set-up adds its services.
-            if (Services.GetService<DownloadService>() == null)
-                SystemManager.getInstance().StartCoroutine(SystemManager.getInstance().gameObject.AddComponent<DownloadService>().Initialize());
             using var server = new FileServer();
             string png = server.Put("head.png", Png(64, 32));
             string gif = server.Put("anim.gif", Convert.FromBase64String("R0lGODlhAQABAIAAAP///wAAACH5BAEAAAAALAAAAAABAAEAAAICRAEAOw=="));

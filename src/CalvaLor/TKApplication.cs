@@ -5,8 +5,9 @@ namespace CalvaLor
 {
     /// <summary>
     /// Base of the app object. On wake it sets up the system manager (with the app's PopList for
-    /// system dialogs) and the services the stages fetch: the asset service with its manifest, the
-    /// scene loader, the stage runner, the camera manager, the event service and the shader manager.
+    /// system dialogs) and the services the game fetches: the asset service with its manifest, the
+    /// scene loader, the stage runner, the camera manager, the event service, the image download
+    /// service and the shader manager.
     /// </summary>
     public class TKApplication : TKBehaviour
     {
@@ -41,6 +42,7 @@ namespace CalvaLor
             Services.AddService<IStageRunner>(new StageRunner());
             RunNow(gameObject.AddComponent<TKCameraManager>().Initialize());
             RunNow(gameObject.AddComponent<EventManager>().Initialize());
+            RunNow(gameObject.AddComponent<DownloadService>().Initialize());
             // The shader manager registers once the based shaders have loaded, in a later frame.
             StartCoroutine(gameObject.AddComponent<ShaderManager>().Initialize());
             // Script binders get their proxies from here (see ScriptBehaviourProxy).

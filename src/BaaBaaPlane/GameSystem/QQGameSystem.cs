@@ -10,8 +10,8 @@ namespace BaaBaaPlane.GameSystem
 {
     /// <summary>
     /// The game's own start on the app object: the audio manager with the saved sound settings, the
-    /// ad manager, the server config (from the address GAME_CONFIG_URL names, a file or a URL, when
-    /// set), then the logo stage.
+    /// ad manager, the store, the loading screen, the server config (from the address that
+    /// GAME_CONFIG_URL names, a file or a URL, when set), then the logo stage.
     /// </summary>
     public class QQGameSystem : MonoBehaviour
     {
@@ -21,6 +21,8 @@ namespace BaaBaaPlane.GameSystem
             audio.canPlayBackMusic = Setting.Music;
             audio.canPlayEffectMusic = Setting.Sound;
             gameObject.AddComponent<AdMgr>();
+            gameObject.AddComponent<Purchaser>();
+            gameObject.AddComponent<GameLoading>();
 
             StartCoroutine(LoadConfigAndShowLogo());
         }
