@@ -124,7 +124,6 @@ public class GameLogic : MonoBehaviour
         {
             yield return new WaitForSeconds(delay);
         }
-        Time.timeScale = 1f;
         SystemManager.showStage<MainStage>(StageRepository.MainStage.SceneName, true);
     }
 }

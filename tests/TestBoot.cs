@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -30,12 +31,12 @@ namespace Tests
         /// <summary>A fresh data folder, then boot.</summary>
         public static GameObject FreshBoot() { FreshData(); return Boot(); }
 
-        /// <summary>Static fields of the game's assembly as a new process has them: value, and whether it was an empty collection.</summary>
-        static readonly List<(FieldInfo field, object value, bool empty)> Initial = Snapshot();
+        /// <summary>Static fields of the game's assembly as a new process has them, with the items of lists and dictionaries.</summary>
+        static readonly List<(FieldInfo field, object value, object[] items)> Initial = Snapshot();
 
-        static List<(FieldInfo, object, bool)> Snapshot()
+        static List<(FieldInfo, object, object[])> Snapshot()
         {
-            var list = new List<(FieldInfo, object, bool)>();
+            var list = new List<(FieldInfo, object, object[])>();
             foreach (var t in typeof(WelviVio.GameLancher).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
             {
                 try { RuntimeHelpers.RunClassConstructor(t.TypeHandle); } catch (TypeInitializationException) { continue; }
@@ -43,20 +44,27 @@ namespace Tests
                 {
                     if (f.IsLiteral) continue;
                     var v = f.GetValue(null);
-                    list.Add((f, v, v != null && Count(v) == 0));
+                    var items = v is IDictionary d ? Entries(d)
+                        : v is IList l ? l.Cast<object>().ToArray()
+                        : v != null && Count(v) == 0 ? new object[0] : null;
+                    list.Add((f, v, items));
                 }
             }
             return list;
         }
+        static object[] Entries(IDictionary d) { var list = new List<object>(); for (var e = d.GetEnumerator(); e.MoveNext();) list.Add(e.Entry); return list.ToArray(); }
         static int Count(object o) => o.GetType().GetProperty("Count")?.GetValue(o) is int n ? n : -1;
 
-        /// <summary>Clears a restart: the static fields of the game's assembly go back to their initial values (collections emptied).</summary>
+        /// <summary>Clears a restart: the static fields of the game's assembly go back to their initial values and contents.</summary>
         public static void ResetStatics()
         {
-            foreach (var (f, v, empty) in Initial)
+            foreach (var (f, v, items) in Initial)
             {
                 if (!f.IsInitOnly) f.SetValue(null, v);
-                if (empty) v.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(v, null);
+                if (items == null) continue;
+                if (v is IDictionary d) { d.Clear(); foreach (DictionaryEntry e in items) d[e.Key] = e.Value; }
+                else if (v is IList l && !l.IsFixedSize) { l.Clear(); foreach (var x in items) l.Add(x); }
+                else v.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(v, null);
             }
         }
 
