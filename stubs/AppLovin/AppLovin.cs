@@ -13,7 +13,7 @@ public class AppLovin
     static bool _interLoading, _interLoaded, _interShowing;
     static bool _rewardLoading, _rewardLoaded, _rewardShowing;
 
-    static AppLovin() { AppLovinRunner.Resetting += ResetState; }
+    static AppLovin() { Engine.BeforeReset += ResetState; }
 
     static void ResetState()
     {
@@ -36,7 +36,7 @@ public class AppLovin
     {
         if (_interLoading || _interShowing) return;
         _interLoading = true;
-        AppLovinRunner.NextFrame(() => { _interLoading = false; _interLoaded = true; Send("LOADEDINTER"); });
+        Engine.NextFrame(() => { _interLoading = false; _interLoaded = true; Send("LOADEDINTER"); });
     }
 
     public static bool HasPreloadedInterstitial() => _interLoaded;
@@ -46,10 +46,10 @@ public class AppLovin
         if (!_interLoaded || _interShowing) { Debug.Log("AppLovin: no interstitial ready"); return; }
         _interLoaded = false;
         _interShowing = true;
-        AppLovinRunner.NextFrame(() =>
+        Engine.NextFrame(() =>
         {
             Send("DISPLAYEDINTER");
-            AppLovinRunner.NextFrame(() => { _interShowing = false; Send("HIDDENINTER"); });
+            Engine.NextFrame(() => { _interShowing = false; Send("HIDDENINTER"); });
         });
     }
 
@@ -57,7 +57,7 @@ public class AppLovin
     {
         if (_rewardLoading || _rewardShowing) return;
         _rewardLoading = true;
-        AppLovinRunner.NextFrame(() => { _rewardLoading = false; _rewardLoaded = true; Send("LOADEDREWARDED"); });
+        Engine.NextFrame(() => { _rewardLoading = false; _rewardLoaded = true; Send("LOADEDREWARDED"); });
     }
 
     public static bool IsIncentInterstitialReady() => _rewardLoaded;
@@ -67,10 +67,10 @@ public class AppLovin
         if (!_rewardLoaded || _rewardShowing) { Debug.Log("AppLovin: no rewarded video ready"); return; }
         _rewardLoaded = false;
         _rewardShowing = true;
-        AppLovinRunner.NextFrame(() =>
+        Engine.NextFrame(() =>
         {
             Send("DISPLAYEDREWARDED");
-            AppLovinRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 _rewardShowing = false;
                 Send("REWARDAPPROVEDINFO");

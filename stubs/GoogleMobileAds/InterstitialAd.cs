@@ -1,6 +1,5 @@
 // Stand-in for GoogleMobileAds.Api.InterstitialAd: loads one frame after LoadAd; shown, it opens and closes on the next frame.
 using System;
-using GoogleMobileAds.Common;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -20,7 +19,7 @@ namespace GoogleMobileAds.Api
         {
             if (_destroyed || _loading || _showing) return;
             _loading = true;
-            AdsRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 _loading = false;
                 if (_destroyed) return;
@@ -36,11 +35,11 @@ namespace GoogleMobileAds.Api
             if (!IsLoaded() || _showing) { Debug.Log("GoogleMobileAds: interstitial " + _adUnitId + " is not ready"); return; }
             _loaded = false;
             _showing = true;
-            AdsRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 if (_destroyed) return;
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
-                AdsRunner.NextFrame(() =>
+                Engine.NextFrame(() =>
                 {
                     _showing = false;
                     if (!_destroyed) OnAdClosed?.Invoke(this, EventArgs.Empty);

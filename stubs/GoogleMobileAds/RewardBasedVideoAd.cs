@@ -1,6 +1,5 @@
 // Stand-in for GoogleMobileAds.Api.RewardBasedVideoAd: one shared rewarded video; loads one frame after LoadAd; shown, it opens, and on the next frame completes, grants its reward and closes.
 using System;
-using GoogleMobileAds.Common;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -11,7 +10,7 @@ namespace GoogleMobileAds.Api
         bool _loading, _loaded, _showing;
         string _adUnitId;
 
-        static RewardBasedVideoAd() { AdsRunner.Resetting += () => _instance = null; }
+        static RewardBasedVideoAd() { Engine.BeforeReset += () => _instance = null; }
 
         /// <summary>The one rewarded video of the app; a fresh one after Engine.Reset().</summary>
         public static RewardBasedVideoAd Instance => _instance ??= new RewardBasedVideoAd();
@@ -29,7 +28,7 @@ namespace GoogleMobileAds.Api
             _adUnitId = adUnitId;
             if (_loading || _showing) return;
             _loading = true;
-            AdsRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 if (this != _instance) return;
                 _loading = false;
@@ -45,10 +44,10 @@ namespace GoogleMobileAds.Api
             if (!_loaded || _showing) { Debug.Log("GoogleMobileAds: rewarded video " + _adUnitId + " is not ready"); return; }
             _loaded = false;
             _showing = true;
-            AdsRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
-                AdsRunner.NextFrame(() =>
+                Engine.NextFrame(() =>
                 {
                     _showing = false;
                     OnAdCompleted?.Invoke(this, EventArgs.Empty);

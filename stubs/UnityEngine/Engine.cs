@@ -27,6 +27,19 @@ namespace UnityEngine
         public static event Action BeforeReset;
 
         class InvokeEntry { public MonoBehaviour mb; public string method; public float at, repeat; }
+        static readonly List<(int due, Action act)> _nextFrame = new List<(int, Action)>();
+
+        /// <summary>Runs the action in the next frame, after Update: how the plug-in stand-ins deliver their callbacks on the main thread.</summary>
+        public static void NextFrame(Action act) => _nextFrame.Add((frameCount + 1, act));
+        static void RunNextFrameActions()
+        {
+            foreach (var item in _nextFrame.FindAll(q => q.due <= frameCount))
+            {
+                _nextFrame.Remove(item);
+                try { item.act(); }
+                catch (Exception ex) { Debug.LogException(ex); }
+            }
+        }
 
         // ---------- registry ----------
         internal static void Register(GameObject go) { if (!_roots.Contains(go)) _roots.Add(go); }
@@ -198,14 +211,14 @@ namespace UnityEngine
                 if (!moved) { if (co._stack.Count > 0) co._stack.Pop(); continue; }
                 var y = top.Current;
                 if (y is IEnumerator e && !(y is CustomYieldInstruction) && !(y is WWW)) { co._stack.Push(e); continue; }
-                co._wait = y ?? NextFrame;
+                co._wait = y ?? NextFrameMarker;
                 co._frameStarted = frameCount;
                 if (y is WaitForSeconds w) co._waitUntil = time + w.m_Seconds;
                 return;
             }
             co._done = true;
         }
-        static readonly object NextFrame = new object();
+        static readonly object NextFrameMarker = new object();
 
         static bool Ready(Coroutine co, bool endOfFrame)
         {
@@ -267,6 +280,7 @@ namespace UnityEngine
                 { mb._started = true; SendMessageTo(mb, "Start"); }
             Physics2DStep();
             foreach (var mb in behaviours) if (Live(mb) && mb._started) SendMessageTo(mb, "Update");
+            RunNextFrameActions();
             RunInvokes();
             RunCoroutines(false);
             foreach (var mb in behaviours) if (Live(mb) && mb._started) SendMessageTo(mb, "LateUpdate");
@@ -426,7 +440,7 @@ namespace UnityEngine
         {
             BeforeReset?.Invoke();
             foreach (var g in AllGameObjects()) { g._destroyed = true; foreach (var c in g._components) c._destroyed = true; }
-            _roots.Clear(); _coroutines.Clear(); _invokes.Clear(); _pendingDestroy.Clear(); _contacts.Clear();
+            _roots.Clear(); _coroutines.Clear(); _invokes.Clear(); _nextFrame.Clear(); _pendingDestroy.Clear(); _contacts.Clear();
             time = unscaledTime = realTime = 0; frameCount = 0; timeScale = 1f; deltaTime = FrameStep;
             QuitRequested = false;
             Input.ResetState();

@@ -198,7 +198,7 @@ namespace UnityEngine
         {
             string s = msg?.ToString() ?? "Null";
             string stack = t == LogType.Exception || t == LogType.Error ? Environment.StackTrace : "";
-            if (t != LogType.Log || Environment.GetEnvironmentVariable("GAME_QUIET") == null) Console.Error.WriteLine("[" + t + "] " + s);
+            Console.Error.WriteLine("[" + t + "] " + s);
             Application.RaiseLog(s, stack, t);
         }
         public static void Log(object m) => Write(m, LogType.Log);

@@ -26,16 +26,16 @@ namespace UnityEngine.Purchasing
         {
             if (product == null || !products.all.Contains(product) || !product.availableToPurchase)
             {
-                StoreRunner.NextFrame(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
+                Engine.NextFrame(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
                 return;
             }
             if (_inProgress != null || _unconfirmed.Contains(product))
             {
-                StoreRunner.NextFrame(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending));
+                Engine.NextFrame(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending));
                 return;
             }
             _inProgress = product;
-            StoreRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 _inProgress = null;
                 if (!UnityPurchasing.TestPays)
@@ -63,7 +63,7 @@ namespace UnityEngine.Purchasing
         /// <summary>On the next frame, hands every owned non-consumable again to ProcessPurchase, then reports success.</summary>
         public void RestoreTransactions(Action<bool> callback)
         {
-            StoreRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 foreach (var p in products.all.Where(p => _owned.Contains(p.definition.id))) Deliver(p);
                 callback?.Invoke(true);

@@ -10,13 +10,13 @@ namespace UnityEngine.Purchasing
         /// </summary>
         public static bool TestPays;
 
-        static UnityPurchasing() { StoreRunner.Resetting += () => TestPays = false; }
+        static UnityPurchasing() { Engine.BeforeReset += () => TestPays = false; }
 
         /// <summary>The store answers on the next frame: OnInitialized with the builder's products, or OnInitializeFailed when there are none.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var store = new StandInStore(listener, builder.Definitions);
-            StoreRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 if (store.products.all.Length == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
                 else listener.OnInitialized(store, store);
