@@ -14,7 +14,7 @@ namespace Tests
 {
     public class DialogTests : IDisposable
     {
-        const string Review = "configVersion|103|false";
+        const string NotInReview = "configVersion|103|false";
 
         public void Dispose()
         {
@@ -23,7 +23,7 @@ namespace Tests
         }
 
         /// <summary>A fresh data folder holding these launches already made, a served config, then boot to the main screen.</summary>
-        static void Launch(string config = Review, int launchesBefore = 0, string language = null)
+        static void Launch(string config = NotInReview, int launchesBefore = 0, string language = null)
         {
             var dir = TestBoot.FreshData();
             var file = Path.Combine(dir, "config.txt");
@@ -145,7 +145,7 @@ namespace Tests
         [Fact]
         public void RatePromptOnSecondLaunchAndRateButton()
         {
-            const string config = Review + ",rateReward|true|300,rateUrl|https://store.test/rate";
+            const string config = NotInReview + ",rateReward|true|300,rateUrl|https://store.test/rate";
             Launch(config, launchesBefore: 1);
             Assert.Contains("https://store.test/rate", UnityEngine.Application.OpenedUrls);
             Assert.Equal(103, PlayerPrefs.GetInt("Rated_Version"));
@@ -159,10 +159,10 @@ namespace Tests
         [Fact]
         public void RatePromptOnlyWhenItsConditionsHold()
         {
-            const string on = Review + ",rateReward|true|300";
+            const string on = NotInReview + ",rateReward|true|300";
             Launch(on, launchesBefore: 2);
             Assert.Empty(UnityEngine.Application.OpenedUrls);
-            Launch(Review + ",rateReward|false|300", launchesBefore: 1);
+            Launch(NotInReview + ",rateReward|false|300", launchesBefore: 1);
             Assert.Empty(UnityEngine.Application.OpenedUrls);
             Launch("configVersion|103|true,rateReward|true|300", launchesBefore: 1);
             Assert.Empty(UnityEngine.Application.OpenedUrls);
@@ -176,7 +176,7 @@ namespace Tests
         [Fact]
         public void LaunchNoticeOncePerIdInItsLanguageWithItsLink()
         {
-            const string config = Review + ",lauchHint|7|今日更新|Update today|https://news.test/7";
+            const string config = NotInReview + ",lauchHint|7|今日更新|Update today|https://news.test/7";
             Launch(config, launchesBefore: 2);
             Assert.Contains("content: Update today", Screen());
             Assert.NotNull(Find("cancel"));
@@ -195,7 +195,7 @@ namespace Tests
         [Fact]
         public void NoticeWithoutLinkHasOnlyConfirm()
         {
-            Launch(Review + ",lauchHint|8|无链接|No link|", launchesBefore: 2);
+            Launch(NotInReview + ",lauchHint|8|无链接|No link|", launchesBefore: 2);
             Assert.Contains("content: No link", Screen());
             Assert.Null(Find("cancel"));
             Assert.Equal(0f, Find("confirm").transform.localPosition.x);

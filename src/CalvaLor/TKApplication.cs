@@ -4,10 +4,10 @@ using UnityEngine;
 namespace CalvaLor
 {
     /// <summary>
-    /// Base of the app object. On wake it sets up the system manager (with the app's PopList for
-    /// system dialogs) and the services the game fetches: the asset service with its manifest, the
-    /// scene loader, the stage runner, the camera manager, the event service, the image download
-    /// service and the shader manager.
+    /// Base of the app object. On wake it sets up the system manager and the services the game
+    /// fetches: the asset service with its manifest, the scene loader, the stage runner, the camera
+    /// manager, the event service, the image download service and the shader manager. On start the
+    /// system manager gets the app's PopList for the system dialogs.
     /// </summary>
     public class TKApplication : TKBehaviour
     {
@@ -31,8 +31,7 @@ namespace CalvaLor
         {
             base.Awake();
 
-            var systemManager = gameObject.AddComponent<SystemManager>();
-            systemManager.Initialize(transform.Find("PopList"));
+            gameObject.AddComponent<SystemManager>();
 
             var assetService = gameObject.AddComponent<AssetService>();
             RunNow(assetService.Initialize());
@@ -47,6 +46,15 @@ namespace CalvaLor
             StartCoroutine(gameObject.AddComponent<ShaderManager>().Initialize());
             // Script binders get their proxies from here (see ScriptBehaviourProxy).
             WelviVio.ScriptBinding.ScriptBehaviourBinder.proxyCreator = WelviVio.ScriptBinding.ScriptBehaviourProxy.Create;
+        }
+
+        /// <summary>
+        /// The system dialogs go under the app's PopList once the app has cleared it in its wake.
+        /// </summary>
+        protected override void Start()
+        {
+            base.Start();
+            SystemManager.getInstance().Initialize(transform.Find("PopList"));
         }
 
         /// <summary>

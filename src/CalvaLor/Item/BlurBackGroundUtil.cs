@@ -38,16 +38,10 @@ namespace CalvaLor.Item
 
         /// <summary>
         /// Called after popLayout joined the list. Only a dialog that lands on top of every other
-        /// blurred one moves the layer; the picture behind is captured when the layer appears. A
-        /// layer destroyed with its root's children since Initialize is loaded again.
+        /// blurred one moves the layer; the picture behind is captured when the layer appears.
         /// </summary>
         public static void CreateBlurMask(GameObject blurBG, List<PopLayout> popList, PopLayout popLayout, PopManager popManager)
         {
-            if (blurBG == null)
-            {
-                LoadBlurPrefab(popManager);
-                blurBG = popManager._blurBG;
-            }
             if (blurBG == null || TopBlurLayout(popList) != popLayout)
             {
                 return;
