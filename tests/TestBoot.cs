@@ -25,8 +25,12 @@ namespace Tests
             return dir;
         }
 
-        /// <summary>Boots the game on the current data folder, through the host's boot method.</summary>
-        public static GameObject Boot() => Host.GameHost.Boot();
+        /// <summary>Boots the game on the current data folder, through the host's boot method, with a fixed random seed so runs repeat.</summary>
+        public static GameObject Boot()
+        {
+            UnityEngine.Random.InitState(1);
+            return Host.GameHost.Boot();
+        }
 
         /// <summary>A fresh data folder, then boot.</summary>
         public static GameObject FreshBoot() { FreshData(); return Boot(); }
