@@ -51,11 +51,6 @@ public class AdMgr : MonoBehaviour
     /// </summary>
     public void InitAllAd()
     {
-        if (adMobMgr != null)
-        {
-            return;
-        }
-
         var adMobGo = new GameObject("AdMobMgr");
         adMobGo.transform.SetParent(transform, false);
         adMobMgr = adMobGo.AddComponent<AdMobMgr>();
@@ -120,11 +115,6 @@ public class AdMgr : MonoBehaviour
 
     public bool IshaveRewardAdLoaded()
     {
-        if (adMobMgr == null)
-        {
-            return false;
-        }
-
         foreach (char network in BaaBaaPlane.Env.ServerConfig.rewardAdPriority)
         {
             if (network == '0' && adMobMgr.IsRewardAdLoaded())
@@ -141,11 +131,6 @@ public class AdMgr : MonoBehaviour
 
     public void RequestRewardAd()
     {
-        if (adMobMgr == null)
-        {
-            return;
-        }
-
         string priority = BaaBaaPlane.Env.ServerConfig.rewardAdPriority;
         if (priority.Contains("0"))
         {
@@ -163,11 +148,6 @@ public class AdMgr : MonoBehaviour
     /// </summary>
     public bool ShowRewardAd()
     {
-        if (adMobMgr == null)
-        {
-            return false;
-        }
-
         foreach (char network in BaaBaaPlane.Env.ServerConfig.rewardAdPriority)
         {
             if ((network == '0' && adMobMgr.ShowRewardAd()) || (network == '1' && appLovinMgr.ShowRewardAd()))

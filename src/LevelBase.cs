@@ -16,7 +16,7 @@ public class LevelBase : MonoBehaviour
 
     protected virtual void Start()
     {
-        if (!string.IsNullOrEmpty(backMusic) && TKAudioPlayManager.instance != null)
+        if (!string.IsNullOrEmpty(backMusic))
         {
             TKAudioPlayManager.instance.PlayBackMusic(backMusic, TKAudioPlayManagerType.LOOP);
         }

@@ -12,18 +12,7 @@ public class LinerMoveRangeX : MoveBase
     void Update()
     {
         Vector3 pos = transform.localPosition;
-        pos.x += speed * Time.deltaTime;
-        // At an end the direction turns round.
-        if (pos.x > maxX)
-        {
-            pos.x = maxX;
-            speed = -Mathf.Abs(speed);
-        }
-        else if (pos.x < minX)
-        {
-            pos.x = minX;
-            speed = Mathf.Abs(speed);
-        }
+        pos.x = Patrol(pos.x, minX, maxX, ref speed);
         transform.localPosition = pos;
     }
 }

@@ -12,18 +12,7 @@ public class LinerMoveRangeY : MoveBase
     void Update()
     {
         Vector3 pos = transform.localPosition;
-        pos.y += speed * Time.deltaTime;
-        // At an end the direction turns round.
-        if (pos.y > maxY)
-        {
-            pos.y = maxY;
-            speed = -Mathf.Abs(speed);
-        }
-        else if (pos.y < minY)
-        {
-            pos.y = minY;
-            speed = Mathf.Abs(speed);
-        }
+        pos.y = Patrol(pos.y, minY, maxY, ref speed);
         transform.localPosition = pos;
     }
 }

@@ -1,6 +1,4 @@
 // [boot] Boot to the main screen, and the rules the boot rests on.
-using System;
-using System.IO;
 using BaaBaaPlane;
 using BaaBaaPlane.Env;
 using BaaBaaPlane.ResConfig;
@@ -87,16 +85,9 @@ namespace Tests
         [Fact]
         public void ServerConfigTextFromGameConfigUrlIsParsed()
         {
-            TestBoot.FreshData();
-            var file = Path.Combine(Application.persistentDataPath, "config.txt");
-            File.WriteAllText(file, "levelCost|7|9,rateReward|true|30\n");
-            Environment.SetEnvironmentVariable("GAME_CONFIG_URL", file);
-            try
-            {
-                TestBoot.Boot();
-                Engine.Run(0.5f);
-            }
-            finally { Environment.SetEnvironmentVariable("GAME_CONFIG_URL", null); }
+            TestBoot.FreshData("levelCost|7|9,rateReward|true|30\n");
+            TestBoot.Boot();
+            Engine.Run(0.5f);
             Assert.Equal(7, ServerConfig.levelCostBase);
             Assert.True(ServerConfig.rateHint);
             Assert.Equal(30, ServerConfig.rateRewardGoldCount);

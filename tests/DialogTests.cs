@@ -1,6 +1,5 @@
 // Main-screen dialogs (issue 4): exit, tips, settings, language, rate prompt, launch notice.
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using BaaBaaPlane;
@@ -12,23 +11,14 @@ using Xunit;
 
 namespace Tests
 {
-    public class DialogTests : IDisposable
+    public class DialogTests
     {
         const string NotInReview = "configVersion|103|false";
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("GAME_CONFIG_URL", null);
-            Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
-        }
 
         /// <summary>A fresh data folder holding these launches already made, a served config, then boot to the main screen.</summary>
         static void Launch(string config = NotInReview, int launchesBefore = 0, string language = null)
         {
-            var dir = TestBoot.FreshData();
-            var file = Path.Combine(dir, "config.txt");
-            File.WriteAllText(file, config);
-            Environment.SetEnvironmentVariable("GAME_CONFIG_URL", file);
+            TestBoot.FreshData(config);
             Environment.SetEnvironmentVariable("GAME_LANGUAGE", language);
             Engine.Reset();
             if (launchesBefore > 0) PlayerPrefs.SetInt("Cur_Launch_Count", launchesBefore);

@@ -54,27 +54,26 @@ namespace Tests
         }
 
         [Fact]
-        public void AssemblyWithWrongCrcIsDeletedAndNotLoaded()
+        public void ABadAssemblyIsNotLoadedAndTheAppComesFromThePackage()
         {
+            // A wrong CRC: the file is deleted.
             TestBoot.FreshData();
             var bytes = File.ReadAllBytes(typeof(LauncherTests).Assembly.Location);
             var file = PlaceAssembly(bytes, Crc(bytes) ^ 1);
             var launcher = TestBoot.Boot();
             Engine.Run(0.5f);
             Assert.False(File.Exists(file));
-            Assert.DoesNotContain(launcher.GetComponents<MonoBehaviour>(), c => c.GetType().Name == "Application" && c.GetType().Namespace == "Tests.HotUpdate");
             Assert.Equal("Assembly file not exist", launcher.GetComponent<AssemblyLoader>().AssemblyError);
-        }
+            Assert.NotNull(launcher.GetComponent<BaaBaaPlane.App.Application>());
 
-        [Fact]
-        public void AssemblyWithoutAnAppTypeFallsBack()
-        {
+            // A matching CRC but no Application type in it.
             TestBoot.FreshData();
-            var bytes = File.ReadAllBytes(typeof(Crc32).Assembly.Location);
+            bytes = File.ReadAllBytes(typeof(Crc32).Assembly.Location);
             PlaceAssembly(bytes, Crc(bytes));
-            var launcher = TestBoot.Boot();
+            launcher = TestBoot.Boot();
             Engine.Run(0.5f);
             Assert.Equal(" can not find start game script... ", launcher.GetComponent<AssemblyLoader>().AssemblyError);
+            Assert.NotNull(launcher.GetComponent<BaaBaaPlane.App.Application>());
         }
     }
 }

@@ -91,8 +91,6 @@ namespace Tests
         {
             _net?.Close();
             foreach (var s in _servers) s.Dispose();
-            Environment.SetEnvironmentVariable("GAME_SERVER", null);
-            Environment.SetEnvironmentVariable("GAME_NETWORK", null);
         }
 
         LocalServer Server(int backlog = 16) { var s = new LocalServer(backlog); _servers.Add(s); return s; }
@@ -147,22 +145,28 @@ namespace Tests
             Assert.True(StepUntil(() => _log.Last == EConnectState.EConnected && server.Accepted()), "not connected");
         }
 
-        /// <summary>The server sends the frames in one write; waits, without running a frame, until the network has them.</summary>
+        /// <summary>A network connected to one local server.</summary>
+        TestNetwork Connected(out LocalServer server)
+        {
+            server = Server();
+            var net = Network(server);
+            Connect(net, server);
+            return net;
+        }
+
+        /// <summary>The server sends the frames in one write; waits, without running a frame, until the decoder has queued them.</summary>
         static void Deliver(TKNetwork net, LocalServer server, params byte[][] frames)
         {
-            int total = net.NetworkReceiveFlowCount + frames.Sum(f => f.Length);
+            long sent = DateTime.Now.Ticks;
             server.Send(frames);
             var clock = Stopwatch.StartNew();
-            while (net.NetworkReceiveFlowCount < total && clock.ElapsedMilliseconds < 2000) Thread.Sleep(5);
-            Thread.Sleep(20); // counted just before decoding
+            while (net.decoder.LastMsgTime < sent && clock.ElapsedMilliseconds < 2000) Thread.Sleep(5);
         }
 
         [Fact]
         public void ConnectsToTheLocalServerAndReachesTheConnectedState()
         {
-            var server = Server();
-            var net = Network(server);
-            Connect(net, server);
+            var net = Connected(out var server);
             Assert.Equal(new[] { EConnectState.ENotConnected, EConnectState.EToConnect, EConnectState.EConnecting, EConnectState.EConnected }, _log.States);
             Assert.True(net.IsConnected());
             var view = TestBoot.Find("net_state_machine").GetComponentInChildren<Animator>();
@@ -172,9 +176,7 @@ namespace Tests
         [Fact]
         public void ReceivedMessagesRunOneAFrameInOrder()
         {
-            var server = Server();
-            var net = Network(server);
-            Connect(net, server);
+            var net = Connected(out var server);
             Deliver(net, server, Frame(1, "first"), Frame(2, "second"), Frame(3, "third"));
             for (int i = 1; i <= 3; i++)
             {
@@ -185,11 +187,9 @@ namespace Tests
         }
 
         [Fact]
-        public void WhileLockedOnlyAllowedMessagesRunUntilUnlocked()
+        public void WhileLockedOnlyAllowedMessagesRunUntilUnlockedOrTheLockTimesOut()
         {
-            var server = Server();
-            var net = Network(server);
-            Connect(net, server);
+            var net = Connected(out var server);
             net.LockMsgProcess(0);
             net.AddToUnlockList(7);
             Deliver(net, server, Frame(5, "held"), Frame(7, "allowed"));
@@ -198,28 +198,19 @@ namespace Tests
             net.UnlockMsgProcess();
             UnityEngine.Engine.Step();
             Assert.Equal(new[] { "allowed", "held" }, net.Executed.Select(e => e.text));
-        }
 
-        [Fact]
-        public void ALockEndsByItselfAfterItsTimeOut()
-        {
-            var server = Server();
-            var net = Network(server);
-            Connect(net, server);
             net.LockMsgProcess(1f);
-            Deliver(net, server, Frame(5, "held"));
+            Deliver(net, server, Frame(5, "late"));
             UnityEngine.Engine.Run(0.9f);
-            Assert.Empty(net.Executed);
+            Assert.Equal(2, net.Executed.Count);
             UnityEngine.Engine.Run(0.2f);
-            Assert.Equal(new[] { "held" }, net.Executed.Select(e => e.text));
+            Assert.Equal("late", net.Executed.Last().text);
         }
 
         [Fact]
         public void SentBytesReachTheServer()
         {
-            var server = Server();
-            var net = Network(server);
-            Connect(net, server);
+            var net = Connected(out var server);
             var data = Frame(9, "hello server");
             net.SendData(data);
             Assert.Equal(data, server.Receive(data.Length));
@@ -256,9 +247,7 @@ namespace Tests
         [Fact]
         public void WithoutNetworkTheConnectionIsDroppedAfterSixQuietSeconds()
         {
-            var server = Server();
-            var net = Network(server);
-            Connect(net, server);
+            var net = Connected(out var server);
             Environment.SetEnvironmentVariable("GAME_NETWORK", "NotReachable");
             Assert.False(StepUntil(() => _log.States.Contains(EConnectState.ERROR), 4000));
             Assert.True(StepUntil(() => _log.States.Contains(EConnectState.ERROR) && !net.IsConnected(), 4000), "not dropped");
@@ -268,9 +257,7 @@ namespace Tests
         [Fact]
         public void AServerSilentForFifteenSecondsCountsAsLost()
         {
-            var server = Server();
-            var net = Network(server);
-            Connect(net, server);
+            var net = Connected(out var server);
             UnityEngine.Engine.Run(1f);
             Assert.True(net.IsConnected());
             net.decoder.LastMsgTime = DateTime.Now.AddSeconds(-16).Ticks; // the last message came 16 s ago

@@ -8,21 +8,16 @@ using BaaBaaPlane.Stage;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.TestBoot;
 
 namespace Tests
 {
-    public class PlayTests : IDisposable
+    public class PlayTests
     {
         /// <summary>Boots to the main screen, optionally with a server config text.</summary>
-        static void Main(string config = null)
+        static void MainScreen(string config = null)
         {
-            TestBoot.FreshData();
-            if (config != null)
-            {
-                var file = Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_PATH"), "config.txt");
-                File.WriteAllText(file, config);
-                Environment.SetEnvironmentVariable("GAME_CONFIG_URL", file);
-            }
+            TestBoot.FreshData(config);
             TestBoot.Boot();
             Engine.Run(8f);
             Assert.NotNull(Find("start_btn"));
@@ -31,7 +26,7 @@ namespace Tests
         /// <summary>Starts a level as the level choice does (a higher level ends its crossing).</summary>
         static void Play(int level, int fighter = 1, string config = null)
         {
-            Main(config);
+            MainScreen(config);
             PlayerPrefs.SetInt(UserDefaults.Cur_Player_Index, fighter);
             BaaBaaPlane.Env.User.curChooseLevelIndex = level;
             CalvaLor.SystemManager.showStage<GameStage>(StageRepository.GameStage.SceneName, true);
@@ -46,11 +41,6 @@ namespace Tests
             Level.OnLevelPass();
         }
 
-        public void Dispose() => Environment.SetEnvironmentVariable("GAME_CONFIG_URL", null);
-
-        static GameObject Find(string name) => Engine.AllGameObjects().LastOrDefault(g => g.name == name && g.activeInHierarchy);
-        static void Tap(string name, float wait = 1f) { var go = Find(name); Assert.True(go != null, name + " not shown"); Engine.Tap(go); Engine.Run(wait); }
-        static string TextOf(string name) => Find(name).GetComponent<Text>().text;
         static int Saved(string key) => PlayerPrefs.GetInt(key);
         static Player Fighter => GameLogic.current.playerMgr.GetPlayer().GetComponent<Player>();
         static LevelBase Level => GameLogic.current.levelMgr.GetComponentInChildren<LevelBase>();
@@ -90,7 +80,7 @@ namespace Tests
         [Fact]
         public void LevelOneStartsAtOnceAndAHigherLevelAfterTheCrossing()
         {
-            Main();
+            MainScreen();
             Tap("start_btn");
             Tap("level_1", 3f);
             Assert.NotNull(Find("player_1(Clone)"));
@@ -98,7 +88,7 @@ namespace Tests
             Assert.Equal("x3", TextOf("cur_hp_txt"));
             Assert.Single(UnityEngine.Object.FindObjectsOfType<TKAction.TKActionBehaviour>());
 
-            Main();
+            MainScreen();
             PlayerPrefs.SetInt(UserDefaults.Cur_Player_Index, 2);
             BaaBaaPlane.Env.User.curChooseLevelIndex = 3;
             CalvaLor.SystemManager.showStage<GameStage>(StageRepository.GameStage.SceneName, true);
@@ -334,7 +324,7 @@ namespace Tests
         }
 
         [Fact]
-        public void NoDropAtChanceAndCountZeroAndNeverTwoToolsOfAKindOnScreen()
+        public void DropChanceAndCoinCountRangeHoldAndNeverTwoToolsOfAKindOnScreen()
         {
             PlayQuiet();
             var prefab = Asset("prefab/game/enemy", "enemy");
@@ -355,6 +345,8 @@ namespace Tests
             Kill(20, 0, 0);
             Assert.Empty(GameLogic.current.dropItemRoot.GetComponentsInChildren<DropItem>());
             Assert.Empty(GameLogic.current.dropGoldRoot.GetComponentsInChildren<DropGold>());
+            Kill(20, 0, 1);   // 0 or 1 coin each: the top of the range is included
+            Assert.InRange(GameLogic.current.dropGoldRoot.GetComponentsInChildren<DropGold>().Length, 1, 20);
             Kill(40, 1, 0);
             var names = GameLogic.current.dropItemRoot.GetComponentsInChildren<DropItem>().Select(d => d.name).ToList();
             Assert.Equal(names.Distinct().Count(), names.Count);

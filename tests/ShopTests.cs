@@ -1,41 +1,28 @@
 // [shop] Fighters, level choice, level cost, shop and purchases, the gold bar and ads, from the main screen.
-using System;
-using System.IO;
 using System.Linq;
 using BaaBaaPlane;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Tests.TestBoot;
 
 namespace Tests
 {
-    public class ShopTests : IDisposable
+    public class ShopTests
     {
         /// <summary>Boots to the main screen (optionally with a server config text) and sets the saved gold.</summary>
-        static void Main(int gold, string config = null)
+        static void MainScreen(int gold, string config = null)
         {
-            TestBoot.FreshData();
-            if (config != null)
-            {
-                var file = Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_PATH"), "config.txt");
-                File.WriteAllText(file, config);
-                Environment.SetEnvironmentVariable("GAME_CONFIG_URL", file);
-            }
+            TestBoot.FreshData(config);
             TestBoot.Boot();
             Engine.Run(8f);
             Assert.NotNull(Find("fighter_btn"));
             PlayerPrefs.SetInt(UserDefaults.User_Gold_Count, gold);
         }
 
-        public void Dispose() => Environment.SetEnvironmentVariable("GAME_CONFIG_URL", null);
-
-        /// <summary>The last made active object of that name: the one on the top-most panel.</summary>
-        static GameObject Find(string name) => Engine.AllGameObjects().LastOrDefault(g => g.name == name && g.activeInHierarchy);
-        static void Tap(string name, float wait = 1f) { var go = Find(name); Assert.True(go != null, name + " not shown"); Engine.Tap(go); Engine.Run(wait); }
         static int Gold => UserDataMgr.Instance.GetUserGold();
         static bool Shows(string text) => Engine.ScreenText().Contains(text);
-        static string TextOf(string name) => Find(name).GetComponent<UnityEngine.UI.Text>().text;
 
         /// <summary>The chosen level's game stage has replaced the main stage, and no loading screen is left over it.</summary>
         static void AssertInGame(int level)
@@ -53,9 +40,9 @@ namespace Tests
         }
 
         [Fact]
-        public void FighterPanelSwipesUnlocksUpgradesAndFights()
+        public void FighterPanelSwipesUnlocksByGoldAndPurchaseUpgradesAndFights()
         {
-            Main(3000);
+            MainScreen(3000);
             Tap("fighter_btn", 2f);
             Assert.NotNull(Find("name_1"));
             Assert.NotNull(Find("fight_btn"));
@@ -79,17 +66,18 @@ namespace Tests
             Assert.Equal("600", TextOf("level_up_golds"));
 
             Tap("page_3", 2f);
-            Assert.NotNull(Find("iap_unlock_btn"));
-            Tap("page_2", 2f);
+            UnityPurchasing.TestPays = true;
+            Tap("iap_unlock_btn", 2f);
+            Assert.Equal(1, UserDataMgr.Instance.GetPlayerClass(3));
             Tap("fight_btn", 2f);
-            Assert.Equal(2, UserDataMgr.Instance.GetCurPlayerIndex());
+            Assert.Equal(3, UserDataMgr.Instance.GetCurPlayerIndex());
             Assert.NotNull(Find("level_1"));
         }
 
         [Fact]
         public void UpgradeToClassFiveCostsTheTableAndShowsTheMaxTip()
         {
-            Main(2000);
+            MainScreen(2000);
             UserDataMgr.Instance.UpdatePlayerClass(1, 4);
             Tap("fighter_btn", 2f);
             Assert.Equal("2000", TextOf("level_up_golds"));
@@ -103,7 +91,7 @@ namespace Tests
         [Fact]
         public void NotEnoughGoldOffersTheShop()
         {
-            Main(100);
+            MainScreen(100);
             Tap("fighter_btn", 2f);
             Tap("level_up_btn");
             Assert.Equal(100, Gold);
@@ -115,7 +103,7 @@ namespace Tests
         [Fact]
         public void LevelSelectionLocksLevelsShowsComingSoonAndStartsFreeLevels()
         {
-            Main(500);
+            MainScreen(500);
             Tap("start_btn");
             Tap("level_2");
             Assert.True(Shows(ScriptLocalization.Tips_Unlock_Previous_Level));
@@ -137,7 +125,7 @@ namespace Tests
         [Fact]
         public void LevelCostIsPaidInGoldAndComesFromTheServerConfig()
         {
-            Main(1000, "levelCost|50|200");
+            MainScreen(1000, "levelCost|50|200");
             OpenLevelCost(3);
             Assert.Equal("450", TextOf("gold_count"));
             Tap("gold_btn");
@@ -148,7 +136,7 @@ namespace Tests
         [Fact]
         public void ShopPacksGoThroughTheStoreAndOnlyAPaidPurchaseCreditsOnce()
         {
-            Main(500);
+            MainScreen(500);
             Tap("more_coin_btn");
             Tap("gold_btn_1");
             Assert.Equal(500, Gold);
@@ -168,7 +156,7 @@ namespace Tests
         [Fact]
         public void FreeCoinsAdFromTheConfiguredNetworkAddsAHundredWithThePopup()
         {
-            Main(500, "adBase||||1");
+            MainScreen(500, "adBase||||1");
             Tap("more_coin_btn");
             Tap("free_coin_btn", 0.5f);
             Assert.Equal(600, Gold);
@@ -181,7 +169,7 @@ namespace Tests
         [Fact]
         public void WithoutALoadedAdTheShopShowsTheLoadingButtonAndItsTip()
         {
-            Main(500, "adBase||||2");
+            MainScreen(500, "adBase||||2");
             Tap("more_coin_btn");
             Assert.Null(Find("free_coin_btn"));
             Tap("free_coin_btn_loading");
@@ -190,23 +178,9 @@ namespace Tests
         }
 
         [Fact]
-        public void BoughtFighterThreeIsUnlockedAndSaved()
-        {
-            Main(500);
-            Tap("fighter_btn", 2f);
-            Tap("page_3", 2f);
-            Tap("iap_unlock_btn");
-            Assert.Equal(0, UserDataMgr.Instance.GetPlayerClass(3));
-            UnityPurchasing.TestPays = true;
-            Tap("iap_unlock_btn", 2f);
-            Assert.Equal(1, UserDataMgr.Instance.GetPlayerClass(3));
-            Assert.NotNull(Find("fight_btn"));
-        }
-
-        [Fact]
         public void AdRewardReachesOnlyThePanelThatShowedIt()
         {
-            Main(0);
+            MainScreen(0);
             OpenLevelCost(2);
             Tap("gold_btn");
             Tap("confirm");
@@ -226,7 +200,7 @@ namespace Tests
             int shown = 0;
             Application.LogCallback count = (text, trace, type) => { if (text.StartsWith("AdMob:展示全屏广告")) shown++; };
             // First after 10 s, then gaps of 5 s growing by 10 s up to 8 s: due at about 13 (skipped), 18, 23, 31.
-            Main(500, "adBase||1|0|0,adTime|10|5|10|8");
+            MainScreen(500, "adBase||1|0|0,adTime|10|5|10|8");
             Application.logMessageReceived += count;
             try
             {

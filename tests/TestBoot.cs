@@ -15,12 +15,17 @@ namespace Tests
 {
     public static class TestBoot
     {
-        /// <summary>Points GAME_DATA_PATH at a new empty folder and clears the game's static state, as a new process would have it.</summary>
-        public static string FreshData()
+        /// <summary>Points GAME_DATA_PATH at a new empty folder, GAME_CONFIG_URL at a file there holding config (none if null),
+        /// clears the other settings and the game's static state, as a new process would have it.</summary>
+        public static string FreshData(string config = null)
         {
             var dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
+            string file = null;
+            if (config != null) File.WriteAllText(file = Path.Combine(dir, "config.txt"), config);
+            Environment.SetEnvironmentVariable("GAME_CONFIG_URL", file);
+            foreach (var name in new[] { "GAME_LANGUAGE", "GAME_SERVER", "GAME_NETWORK" }) Environment.SetEnvironmentVariable(name, null);
             ResetStatics();
             return dir;
         }
@@ -72,6 +77,10 @@ namespace Tests
             }
         }
 
-        public static GameObject Find(string name) => Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        /// <summary>The last made active object of that name: the one on the top-most panel.</summary>
+        public static GameObject Find(string name) => Engine.AllGameObjects().LastOrDefault(g => g.name == name && g.activeInHierarchy);
+        /// <summary>Taps the shown object of that name, then runs the game for wait seconds.</summary>
+        public static void Tap(string name, float wait = 1f) { var go = Find(name); Assert.True(go != null, name + " not shown"); Engine.Tap(go); Engine.Run(wait); }
+        public static string TextOf(string name) => Find(name).GetComponent<UnityEngine.UI.Text>().text;
     }
 }

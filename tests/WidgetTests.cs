@@ -17,7 +17,7 @@ namespace Tests
     /// <summary>A caller's script for ScriptBehaviourBinder: the binder's proxy drives it by message name.</summary>
     public class TapCountScript
     {
-        GameObject label;
+        GameObject label = null;   // bound by the binder
         int taps;
         void OnPointerClick(PointerEventData e) => label.GetComponent<Text>().text = "taps " + ++taps;
     }
@@ -32,7 +32,7 @@ namespace Tests
 
     public class WidgetTests
     {
-        static BaseStage Main()
+        static BaseStage MainScreen()
         {
             TestBoot.FreshBoot();
             Engine.Run(6f);
@@ -64,7 +64,7 @@ namespace Tests
         [Fact]
         public void UnlimitedListShowsOnlyTheRowsInViewAndRecyclesThemOnScroll()
         {
-            Main();
+            MainScreen();
             var view = Show("widget_list");
             var list = view.GetComponent<UnlimitedList>();
             Assert.True(list.Init(Child(view, "item"), 10, data => 50));
@@ -83,7 +83,7 @@ namespace Tests
         [Fact]
         public void TabSwitchesPagesAndTheToggleClickPlaysItsSound()
         {
-            Main();
+            MainScreen();
             TKAudioPlayManager.instance.canPlayEffectMusic = true;
             var view = Show("widget_tab");
             GameObject shown = null;
@@ -99,7 +99,7 @@ namespace Tests
         [Fact]
         public void ToolTipShowsWhileThePointerIsHeldAndHidesOnRelease()
         {
-            Main();
+            MainScreen();
             var view = Show("widget_tooltip");
             var button = Child(view, "tip_button");
             button.GetComponent<ToolTipsBehaviour>().ToolTip = view.GetComponentInChildren<ToolTip>(true);
@@ -117,7 +117,7 @@ namespace Tests
         [Fact]
         public void RedDotParentShowsWhileAnyChildShows()
         {
-            Main();
+            MainScreen();
             var parent = RedDotMgr.Instance.GenerateRedDot(1, 0, 0, 0);
             var mail = RedDotMgr.Instance.GenerateRedDot(2, 0, 1, 0);
             var gift = RedDotMgr.Instance.GenerateRedDot(3, 0, 1, 0);
@@ -136,7 +136,7 @@ namespace Tests
         [Fact]
         public void WaitingOverlayStaysUntilEveryShowIsDisposed()
         {
-            Main();
+            MainScreen();
             Waiting.NotifyShow();
             Waiting.NotifyShow();
             Engine.Run(0.5f);
@@ -152,7 +152,7 @@ namespace Tests
         [Fact]
         public void QueuedDialogsOpenOneAfterAnotherThenTheCallbackRuns()
         {
-            var stage = Main();
+            var stage = MainScreen();
             bool done = false;
             stage.popStackMgr.PushPopLayout(() => DefaultDialogUtils.ShowTxtDialog("first", true, null, null, false));
             stage.popStackMgr.PushPopLayout(() => DefaultDialogUtils.ShowTxtDialog("second", true, null, null, false), () => done = true);
@@ -170,7 +170,7 @@ namespace Tests
         [Fact]
         public void AnimatedPopLayoutStaysForItsDisposeDelay()
         {
-            Main();
+            MainScreen();
             var pop = new AnimatedPopLayout("prefab/ui/text_dialog", "text_dialog", "", true) { DisposeDelay = 1f };
             pop.show();
             Engine.Run(0.5f);
@@ -184,7 +184,7 @@ namespace Tests
         [Fact]
         public void EventRaisedOnTheEventServiceDrivesTheStateMachine()
         {
-            Main();
+            MainScreen();
             var fsm = new FiniteStateMachine();
             fsm.RegisterInitialState(new IdleState());
             fsm.RegisterState(new PlayState());
@@ -203,7 +203,7 @@ namespace Tests
         [Fact]
         public void BindingContextRelaysModelUpdatesAndRunsTheProvidersCommand()
         {
-            Main();
+            MainScreen();
             bool confirmed = false;
             var dialog = DefaultDialogUtils.ShowTxtDialog("bound", true, () => confirmed = true, null, false);
             var context = Show("widget_binding").GetComponent<BindingContext>();
@@ -224,7 +224,7 @@ namespace Tests
         [Fact]
         public void ScriptBehaviourBinderHandsEventsToItsScript()
         {
-            Main();
+            MainScreen();
             var go = new GameObject("scripted", typeof(RectTransform), typeof(Text));
             go.SetActive(false);
             var binder = go.AddComponent<ScriptBehaviourBinder>();
@@ -240,7 +240,7 @@ namespace Tests
         [Fact]
         public void CameraFocusMovesTheSceneCameraToTheTargetAndBack()
         {
-            Main();
+            MainScreen();
             var rig = new GameObject("rig");
             new GameObject("scene_camera", typeof(Camera)).transform.SetParent(rig.transform, false);
             var target = new GameObject("target").transform;
@@ -261,7 +261,7 @@ namespace Tests
         [Fact]
         public void DebugCanvasOpensOnADoubleTapWithFrameRateAndItems()
         {
-            Main();
+            MainScreen();
             var canvas = Object.Instantiate(Load("debug_canvas"));
             DebugCanvas.addOpenHandler(c => c.AddDebugButton("Canvases", () => SceneProfiler.enableCanvasCheck(c.GetComponent<Canvas>())));
             Engine.Step();
@@ -279,7 +279,7 @@ namespace Tests
         [Fact]
         public void ClickAreaWidensWhereAButtonTakesTaps()
         {
-            Main();
+            MainScreen();
             var button = Child(Show("widget_tooltip"), "tip_button");
             int clicks = 0;
             button.AddComponent<Button>().onClick.AddListener(() => clicks++);
@@ -295,7 +295,7 @@ namespace Tests
         [Fact]
         public void SceneLoaderLoadsASceneAndTheShaderManagerIsRegistered()
         {
-            Main();
+            MainScreen();
             Assert.NotNull(Services.GetService<ShaderManager>());
             var loader = Services.GetService<ISceneLoad>();
             loader.LoadScene("battle");
@@ -308,7 +308,7 @@ namespace Tests
         [Fact]
         public void TransitionShowsOnTheShowStepAndReportsEachStep()
         {
-            Main();
+            MainScreen();
             var transition = new BaaBaaPlane.Stage.Transition();
             var steps = new List<STAGE_STEP>();
             transition.EventRaise += steps.Add;

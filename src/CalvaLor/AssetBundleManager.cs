@@ -23,7 +23,7 @@ namespace CalvaLor
             return TKAssetDatabase.Instance.GetAssetbundleDesc(assetBundle, true) != null;
         }
 
-        public static string GetAssetBundlePath(string assetBundle)
+        static string GetAssetBundlePath(string assetBundle)
         {
             if (IsExternalAssetBundle(assetBundle))
             {

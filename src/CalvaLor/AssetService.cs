@@ -105,13 +105,11 @@ namespace CalvaLor
             LoadedBundle loadedBundle = GetLoadedBundle(assetBundle);
             loadedBundle.held = true;
             AssetBundle ab = OpenAssetBundle(loadedBundle);
-            AssetBundleLoadRequest request = new AssetBundleLoadRequest(assetBundle);
-            request.SetLoaded(ab);
             if (cb != null)
             {
                 cb(ab, assetBundle);
             }
-            return request;
+            return new AssetBundleLoadRequest();
         }
 
         public void UnloadAssetBundle(string assetBundle)

@@ -136,7 +136,7 @@ namespace CalvaLor
         /// </summary>
         public void SaveIpPortToCache(IpPort ipPort)
         {
-            if (ipPort == null || string.IsNullOrEmpty(ipPort.ip) || ipPort.port == 0)
+            if (string.IsNullOrEmpty(ipPort.ip) || ipPort.port == 0)
                 return;
             cacheIpPort = new IpPort();
             cacheIpPort.ip = ipPort.ip;

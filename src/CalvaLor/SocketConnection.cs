@@ -148,7 +148,7 @@ namespace CalvaLor
             string error = null;
             try
             {
-                if (string.IsNullOrEmpty(ipOrUrl) || port <= 0 || port > 65535)
+                if (string.IsNullOrEmpty(ipOrUrl))
                 {
                     error = "no server address";
                 }

@@ -80,10 +80,6 @@ namespace CalvaLor
 
         static void DestroyStage(BaseStage stage)
         {
-            if (stage == null)
-            {
-                return;
-            }
             stage.Release();
             UnityEngine.Object.Destroy(stage.gameObject);
         }

@@ -74,8 +74,7 @@ namespace CalvaLor
 
         public IStage GetStage()
         {
-            var runner = Services.GetService<IStageRunner>();
-            return runner != null ? runner.CurrentStage : null;
+            return Services.GetService<IStageRunner>().CurrentStage;
         }
 
         /// <summary>

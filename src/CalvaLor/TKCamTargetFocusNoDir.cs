@@ -14,8 +14,6 @@ namespace CalvaLor
         Vector3 _initialPostion;
         bool _activity;
 
-        public Transform FocusTarget { get; set; }
-
         public override bool Activity
         {
             get { return _activity; }
@@ -46,7 +44,6 @@ namespace CalvaLor
         /// </summary>
         public void StartCameraFocus(Transform target, float distance, float xAngle, float yAngle, float life)
         {
-            FocusTarget = target;
             _lifeTime = life;
             _secondSinceStarted = 0f;
             _activity = true;

@@ -29,11 +29,6 @@ namespace CalvaLor
 
         public static void InitObjectProperty(object target, GameObject root)
         {
-            if (target == null || root == null)
-            {
-                return;
-            }
-
             for (Type type = target.GetType(); type != null && type != typeof(object); type = type.BaseType)
             {
                 foreach (PropertyInfo property in type.GetProperties(MemberFlags | BindingFlags.DeclaredOnly))

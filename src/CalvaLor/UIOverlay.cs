@@ -25,14 +25,7 @@ namespace CalvaLor
                 if (_instance == null)
                 {
                     GameObject prefab = Resources.Load<GameObject>(PrefabPath);
-                    if (prefab != null)
-                    {
-                        Instantiate(prefab).name = prefab.name;
-                    }
-                    else
-                    {
-                        Debug.LogError("UIOverlay view not found: " + PrefabPath);
-                    }
+                    Instantiate(prefab).name = prefab.name;
                 }
                 return _instance;
             }

@@ -12,8 +12,6 @@ namespace CalvaLor
     {
         public bool IsFinished { get; private set; }
 
-        public Exception Error { get; private set; }
-
         /// <summary>
         /// Runs routine on owner. An exception ends the coroutine; onException receives it, or it
         /// is logged when no handler is given.
@@ -45,7 +43,6 @@ namespace CalvaLor
                 }
                 catch (Exception e)
                 {
-                    Error = e;
                     IsFinished = true;
                     if (onException != null)
                     {

@@ -41,10 +41,6 @@ namespace GameUpdate
 		{
 			base.NotifyLoaded();
 			GameObjectList list = prefab_GameObject.GetComponent<GameObjectList>();
-			if (list == null)
-			{
-				return;
-			}
 			list.Find("title").GetComponent<Text>().text = title;
 			if (!ShowCancel)
 			{

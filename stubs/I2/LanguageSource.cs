@@ -14,8 +14,6 @@ namespace I2.Loc
         readonly Dictionary<string, string[]> _terms = new Dictionary<string, string[]>();
 
         public List<string> GetLanguages() => new List<string>(_languages);
-        public List<string> GetLanguageCodes() => new List<string>(_codes);
-        public IEnumerable<string> GetTermsList() => _terms.Keys;
         public int GetLanguageIndex(string language)
         {
             if (string.IsNullOrEmpty(language)) return -1;

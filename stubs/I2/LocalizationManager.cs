@@ -53,11 +53,6 @@ namespace I2.Loc
             }
         }
 
-        public static string CurrentLanguageCode
-        {
-            get { int i = Source.GetLanguageIndex(CurrentLanguage); return i < 0 ? "" : Source.GetLanguageCodes()[i]; }
-        }
-
         public static bool HasLanguage(string Language, bool AllowDiscartingRegion = true, bool Initialize = true, bool SkipDisabled = true)
             => Find(Language, AllowDiscartingRegion) != null;
 
@@ -65,7 +60,6 @@ namespace I2.Loc
 
         /// <summary>The term's text in the current language; null when the term (or the source) is missing.</summary>
         public static string GetTranslation(string Term) => Source.GetTranslation(Term, CurrentLanguage);
-        public static string GetTermTranslation(string Term) => GetTranslation(Term);
 
         static string Find(string language, bool allowDiscardingRegion = true)
         {

@@ -21,10 +21,6 @@ namespace NTween
         bool _started;
         float _delayLeft;
 
-        /// <summary>Where the tween is, 0 (from) to 1 (to).</summary>
-        public float tweenFactor { get => _factor; set { _factor = Mathf.Clamp01(value); Sample(_factor, false); } }
-        public bool isForward => _direction > 0;
-
         /// <summary>Plays towards <c>to</c> from where the tween is.</summary>
         public void PlayForward() => Play(true);
         /// <summary>Plays back towards <c>from</c> from where the tween is.</summary>

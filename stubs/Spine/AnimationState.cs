@@ -28,9 +28,6 @@ namespace Spine
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1f;
         public TrackEntry Next { get; internal set; }
-        /// <summary>True once the animation has played to its end at least once.</summary>
-        public bool IsComplete => TrackTime >= Animation.Duration;
-        public float AnimationTime => Loop && Animation.Duration > 0 ? TrackTime % Animation.Duration : Math.Min(TrackTime, Animation.Duration);
         public event TrackEntryDelegate Start, Complete, End;
         internal void OnStart() => Start?.Invoke(this);
         internal void OnComplete() => Complete?.Invoke(this);

@@ -1,5 +1,4 @@
-// Stand-in for Unity's Android bridge (AndroidJavaClass/Object, AndroidJNI): calls answer harmlessly;
-// the external storage directory is a folder "external" under Application.persistentDataPath.
+// Stand-in for Unity's Android bridge (AndroidJavaClass/Object, AndroidJNI): calls answer harmlessly; the external storage directory is a folder "external" under Application.persistentDataPath.
 using System;
 using System.IO;
 
@@ -32,59 +31,20 @@ namespace UnityEngine
         public T GetStatic<T>(string field) => (T)Default(typeof(T), field);
         public void Set<T>(string field, T v) { }
         public void SetStatic<T>(string field, T v) { }
-        public IntPtr GetRawObject() => IntPtr.Zero;
-        public IntPtr GetRawClass() => IntPtr.Zero;
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
     }
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-        public virtual AndroidJavaObject Invoke(string methodName, object[] args) => null;
-    }
     public struct jvalue { public bool z; public byte b; public char c; public short s; public int i; public long j; public float f; public double d; public IntPtr l; }
     public static class AndroidJNI
     {
         public static IntPtr FindClass(string name) => IntPtr.Zero;
-        public static IntPtr GetMethodID(IntPtr c, string n, string sig) => IntPtr.Zero;
         public static IntPtr GetStaticMethodID(IntPtr c, string n, string sig) => IntPtr.Zero;
-        public static IntPtr GetFieldID(IntPtr c, string n, string sig) => IntPtr.Zero;
-        public static IntPtr GetStaticFieldID(IntPtr c, string n, string sig) => IntPtr.Zero;
         public static IntPtr NewStringUTF(string s) => IntPtr.Zero;
-        public static string GetStringUTFChars(IntPtr s) => "";
-        public static IntPtr NewObject(IntPtr c, IntPtr m, jvalue[] a) => IntPtr.Zero;
-        public static IntPtr NewGlobalRef(IntPtr o) => IntPtr.Zero;
-        public static void DeleteGlobalRef(IntPtr o) { }
-        public static void DeleteLocalRef(IntPtr o) { }
-        public static IntPtr GetStaticObjectField(IntPtr c, IntPtr f) => IntPtr.Zero;
-        public static IntPtr GetObjectField(IntPtr o, IntPtr f) => IntPtr.Zero;
         public static void CallStaticVoidMethod(IntPtr c, IntPtr m, jvalue[] a) { }
-        public static void CallVoidMethod(IntPtr o, IntPtr m, jvalue[] a) { }
-        public static IntPtr CallStaticObjectMethod(IntPtr c, IntPtr m, jvalue[] a) => IntPtr.Zero;
-        public static IntPtr CallObjectMethod(IntPtr o, IntPtr m, jvalue[] a) => IntPtr.Zero;
-        public static string CallStaticStringMethod(IntPtr c, IntPtr m, jvalue[] a) => "";
-        public static string CallStringMethod(IntPtr o, IntPtr m, jvalue[] a) => "";
-        public static int CallStaticIntMethod(IntPtr c, IntPtr m, jvalue[] a) => 0;
-        public static int CallIntMethod(IntPtr o, IntPtr m, jvalue[] a) => 0;
-        public static bool CallStaticBooleanMethod(IntPtr c, IntPtr m, jvalue[] a) => false;
-        public static bool CallBooleanMethod(IntPtr o, IntPtr m, jvalue[] a) => false;
-        public static long CallStaticLongMethod(IntPtr c, IntPtr m, jvalue[] a) => 0;
-        public static long CallLongMethod(IntPtr o, IntPtr m, jvalue[] a) => 0;
         public static int AttachCurrentThread() => 0;
         public static int DetachCurrentThread() => 0;
-        public static IntPtr ExceptionOccurred() => IntPtr.Zero;
-        public static void ExceptionClear() { }
-    }
-    public static class AndroidJNIHelper
-    {
-        public static jvalue[] CreateJNIArgArray(object[] args) => new jvalue[args?.Length ?? 0];
-        public static IntPtr GetMethodID(IntPtr c, string n) => IntPtr.Zero;
-        public static IntPtr GetMethodID(IntPtr c, string n, string sig) => IntPtr.Zero;
-        public static IntPtr GetMethodID(IntPtr c, string n, string sig, bool isStatic) => IntPtr.Zero;
-        public static bool debug { get; set; }
     }
 }

@@ -64,7 +64,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool _awoken, _started;
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -88,25 +87,20 @@ namespace UnityEngine
             if (co != null) co._methodName = methodName;
             return co;
         }
-        [Obsolete] public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.CoroutinesOf(this)) if (c._root == routine) c.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var c in Engine.CoroutinesOf(this)) if (c._methodName == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in Engine.CoroutinesOf(this)) c.Stop(); }
 
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
         public bool IsInvoking() => Engine.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float m_Seconds;
@@ -118,22 +112,6 @@ namespace UnityEngine
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float _until;
-        public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _p; public WaitUntil(Func<bool> p) { _p = p; }
-        public override bool keepWaiting => !_p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _p; public WaitWhile(Func<bool> p) { _p = p; }
-        public override bool keepWaiting => _p();
     }
 
     /// <summary>A running coroutine: a stack of enumerators stepped by the engine each frame.</summary>

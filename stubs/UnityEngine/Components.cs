@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public struct Ray { public Vector3 origin, direction; public Ray(Vector3 o, Vector3 d) { origin = o; direction = d; } public Vector3 GetPoint(float d) => origin + direction * d; }
 
     /// <summary>An orthographic camera mapping the screen onto the world around its position.</summary>
     public class Camera : Behaviour
@@ -24,27 +23,18 @@ namespace UnityEngine
         }
         public static Camera current => main;
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>();
-        public static int allCamerasCount => allCameras.Length;
         internal static void ResetState() { _main = null; }
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 568f;
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.SolidColor;
         public Color backgroundColor { get; set; } = Color.black;
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public Rect pixelRect { get => new Rect(0, 0, Screen.width, Screen.height); set { } }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         public float aspect { get; set; } = Screen.width / (float)Screen.height;
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public bool useOcclusionCulling { get; set; }
         float UnitsPerPixel => 2f * orthographicSize / Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 s)
         {
@@ -59,11 +49,8 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
         public Vector3 WorldToViewportPoint(Vector3 w) { var s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
         public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(s), transform.forward);
         public void Render() { }
         public void RenderDontRestore() { }
-        public void ResetAspect() { aspect = Screen.width / (float)Screen.height; }
         public void CopyFrom(Camera c) { orthographic = c.orthographic; orthographicSize = c.orthographicSize; cullingMask = c.cullingMask; }
     }
 
@@ -78,48 +65,26 @@ namespace UnityEngine
         public Material[] materials { get => _materials; set => _materials = value ?? new Material[0]; }
         public Material[] sharedMaterials { get => materials; set => materials = value; }
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Bounds bounds => new Bounds(transform.position, Vector3.one);
-        public bool receiveShadows { get; set; }
-        public int shadowCastingMode { get; set; }
-        MaterialPropertyBlock _block;
-        public void SetPropertyBlock(MaterialPropertyBlock b) => _block = b;
-        public void GetPropertyBlock(MaterialPropertyBlock b) { }
+        public void SetPropertyBlock(MaterialPropertyBlock b) { }
     }
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
-        public SpriteDrawMode drawMode { get; set; }
     }
     public class MeshRenderer : Renderer { }
     public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get => mesh; set => mesh = value; } }
-    public enum LineTextureMode { Stretch, Tile }
     public class LineRenderer : Renderer
     {
         Vector3[] _points = new Vector3[2];
         public int positionCount { get => _points.Length; set => Array.Resize(ref _points, value); }
-        public int numPositions { get => positionCount; set => positionCount = value; }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
-        public LineTextureMode textureMode { get; set; }
         public void SetPosition(int i, Vector3 p) { if (i >= 0 && i < _points.Length) _points[i] = p; }
-        public Vector3 GetPosition(int i) => _points[i];
-        public void SetPositions(Vector3[] p) { _points = (Vector3[])p.Clone(); }
-        public void SetVertexCount(int n) => positionCount = n;
-        public void SetWidth(float s, float e) { startWidth = s; endWidth = e; }
-        public void SetColors(Color s, Color e) { startColor = s; endColor = e; }
     }
-    public class TrailRenderer : Renderer { public float time { get; set; } public void Clear() { } }
-    public class ParticleSystemRenderer : Renderer { }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     /// <summary>A root canvas spans the screen: its rect is the screen size, centred on the screen, so UI world positions are screen pixels.</summary>
@@ -129,10 +94,6 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
@@ -153,16 +114,13 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
     public class CanvasRenderer : Component
     {
-        Color _color = Color.white; float _alpha = 1f;
+        Color _color = Color.white;
         public void SetColor(Color c) => _color = c;
         public Color GetColor() => _color;
-        public void SetAlpha(float a) => _alpha = a;
-        public float GetAlpha() => _alpha;
-        public bool cull { get; set; }
+        public void SetAlpha(float a) { }
         public void SetMaterial(Material m, Texture t) { }
         public void SetMaterial(Material m, int index) { }
         public Material GetMaterial() => null;
@@ -172,37 +130,21 @@ namespace UnityEngine
         public void Clear() { }
         public int materialCount { get; set; }
     }
-    public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; public static bool pause { get; set; } }
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
-        public float spatialBlend { get; set; }
         public int priority { get; set; } = 128;
-        public AudioRolloffMode rolloffMode { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
         float _endsAt; bool _playing, _paused;
         /// <summary>Playing from Play until the clip's length has passed (forever while looping), Stop or Pause.</summary>
         public bool isPlaying => _playing && !_paused && (loop || Time.realtimeSinceStartup < _endsAt) && clip != null;
         public void Play() { _playing = true; _paused = false; _endsAt = Time.realtimeSinceStartup + (clip != null ? clip.length : 0); }
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float d) => Play();
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float v) { }
         public void Stop() { _playing = false; }
         public void Pause() { _paused = true; }
         public void UnPause() { _paused = false; }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 p, float v) { }
     }
 
     public class AnimationEvent
@@ -222,15 +164,11 @@ namespace UnityEngine
         internal string _name;
         public int shortNameHash => _hash;
         public int fullPathHash => _hash;
-        public int nameHash => _hash;
         public float normalizedTime => _length > 0 ? _time / _length : 1f;
         public float length => _length;
         public bool loop => false;
-        public bool IsTag(string t) => false;
         public float speed => 1f;
     }
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
     /// <summary>Keeps the state it was told to play, its parameters and triggers; a state lasts one second.</summary>
     public class Animator : Behaviour
     {
@@ -238,11 +176,6 @@ namespace UnityEngine
         string _state = ""; float _startedAt;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public bool isInitialized => true;
-        public int layerCount => 1;
         public string CurrentState => _state;
         public static int StringToHash(string n) { unchecked { int h = 17; foreach (var c in n ?? "") h = h * 31 + c; return h; } }
         public void Play(string state) => Play(state, 0, 0f);
@@ -251,87 +184,52 @@ namespace UnityEngine
         public void Play(int hash, int layer = 0, float t = 0f) { _state = "#" + hash; _startedAt = Time.time; }
         public void CrossFade(string state, float d) => Play(state);
         public void CrossFade(string state, float d, int layer) => Play(state);
-        public void CrossFadeInFixedTime(string state, float d) => Play(state);
-        public void SetTrigger(string n) => _params[n] = true;
-        public void SetTrigger(int id) => _params["#" + id] = true;
-        public void ResetTrigger(string n) => _params.Remove(n);
-        public void SetBool(string n, bool v) => _params[n] = v;
-        public void SetBool(int id, bool v) => _params["#" + id] = v;
-        public bool GetBool(string n) => _params.TryGetValue(n, out var v) && v is bool b && b;
         public void SetFloat(string n, float v) => _params[n] = v;
         public void SetFloat(int id, float v) => _params["#" + id] = v;
         public float GetFloat(string n) => _params.TryGetValue(n, out var v) && v is float f ? f : 0f;
-        public void SetInteger(string n, int v) => _params[n] = v;
-        public void SetInteger(int id, int v) => _params["#" + id] = v;
-        public int GetInteger(string n) => _params.TryGetValue(n, out var v) && v is int i ? i : 0;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { _hash = StringToHash(_state), _name = _state, _time = (Time.time - _startedAt) * speed, _length = 1f };
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) => new AnimatorStateInfo();
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer) => new AnimatorClipInfo[0];
-        public bool IsInTransition(int layer) => false;
         public void Update(float dt) { }
-        public void Rebind() { }
     }
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public class AnimationState { public string name; public float speed = 1, time, normalizedTime, length = 1, weight = 1; public bool enabled; public WrapMode wrapMode; public AnimationClip clip; }
+    public class AnimationState { public string name; public float speed = 1, time, normalizedTime, length = 1, weight = 1; public bool enabled; public AnimationClip clip; }
     public class Animation : Behaviour, IEnumerable
     {
         readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
         string _playing; float _startedAt;
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
         public bool isPlaying => _playing != null && Time.time - _startedAt < this[_playing].length;
         public AnimationState this[string n] { get { if (!_states.TryGetValue(n, out var s)) _states[n] = s = new AnimationState { name = n }; return s; } }
         public bool Play() => Play(clip != null ? clip.name : "default");
         public bool Play(string n) { _playing = n; _startedAt = Time.time; return true; }
-        public bool Play(PlayMode m) => Play();
-        public bool Play(string n, PlayMode m) => Play(n);
         public void CrossFade(string n) => Play(n);
         public void CrossFade(string n, float f) => Play(n);
         public void Stop() { _playing = null; }
         public void Stop(string n) { if (_playing == n) _playing = null; }
-        public bool IsPlaying(string n) => _playing == n && isPlaying;
         public void Sample() { }
-        public void AddClip(AnimationClip c, string n) { this[n].clip = c; }
-        public int GetClipCount() => _states.Count;
         public IEnumerator GetEnumerator() => _states.Values.GetEnumerator();
     }
 
     // ---------- 2D physics ----------
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum ForceMode2D { Force, Impulse }
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
         public bool simulated { get; set; } = true;
-        public bool freezeRotation { get; set; }
-        public RigidbodyType2D bodyType { get; set; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get; set; }
-        public void MovePosition(Vector2 p) => position = p;
-        public void AddForce(Vector2 f) { velocity += f / mass * Time.fixedDeltaTime; }
-        public void AddForce(Vector2 f, ForceMode2D m) { velocity += m == ForceMode2D.Impulse ? f / mass : f / mass * Time.fixedDeltaTime; }
         public void Sleep() { }
-        public void WakeUp() { }
     }
     /// <summary>A 2D shape in world space (boxes as axis-aligned rectangles, circles), scaled by the transform.</summary>
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public bool usedByEffector { get; set; }
         public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>(true);
         internal Vector2 Center => transform.TransformPoint(offset);
         internal Vector2 Scale { get { var s = transform.lossyScale; return new Vector2(Math.Abs(s.x), Math.Abs(s.y)); } }
         internal abstract bool Overlaps(Collider2D other);
         public Bounds bounds => Box(this, out var c, out var h) ? new Bounds(c, h * 2) : new Bounds(Center, Vector3.zero);
-        public bool OverlapPoint(Vector2 p) => Box(this, out var c, out var h) ? Math.Abs(p.x - c.x) <= h.x && Math.Abs(p.y - c.y) <= h.y : false;
-        public bool IsTouching(Collider2D o) => Overlaps(o);
         internal static bool Box(Collider2D c, out Vector2 center, out Vector2 half)
         {
             center = c.Center;
@@ -368,50 +266,22 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         internal override bool Overlaps(Collider2D o) => Test(this, o);
     }
-    public class PolygonCollider2D : BoxCollider2D { }
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider?.gameObject;
         public Transform transform => collider?.transform;
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
-    }
-    public struct RaycastHit2D { public Collider2D collider; public Vector2 point; public float distance; public Transform transform => collider?.transform; public static implicit operator bool(RaycastHit2D h) => h.collider != null; }
-    public static class Physics2D
-    {
-        static readonly HashSet<(int, int)> _ignored = new HashSet<(int, int)>();
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
-        public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { if (ignore) _ignored.Add((Math.Min(a, b), Math.Max(a, b))); else _ignored.Remove((Math.Min(a, b), Math.Max(a, b))); }
-        public static bool GetIgnoreLayerCollision(int a, int b) => _ignored.Contains((Math.Min(a, b), Math.Max(a, b)));
-        public static Collider2D OverlapPoint(Vector2 p) => Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.OverlapPoint(p));
-        public static RaycastHit2D Raycast(Vector2 o, Vector2 d) => new RaycastHit2D();
-        public static RaycastHit2D Raycast(Vector2 o, Vector2 d, float dist) => new RaycastHit2D();
-        public static RaycastHit2D Raycast(Vector2 o, Vector2 d, float dist, int mask) => new RaycastHit2D();
     }
 
     // ---------- 3D physics (present in signatures only) ----------
     public class Collider : Component { public bool enabled { get; set; } = true; public bool isTrigger { get; set; } }
-    public class BoxCollider : Collider { public Vector3 size { get; set; } = Vector3.one; public Vector3 center { get; set; } }
-    public class Rigidbody : Component { public Vector3 velocity { get; set; } public bool isKinematic { get; set; } public bool useGravity { get; set; } }
     public class Collision { public Collider collider; public GameObject gameObject => collider?.gameObject; public Transform transform => collider?.transform; }
-    public struct RaycastHit { public Collider collider; public Vector3 point; public float distance; public Transform transform => collider?.transform; }
-    public static class Physics
-    {
-        public static bool Raycast(Ray r, out RaycastHit hit) { hit = default; return false; }
-        public static bool Raycast(Ray r, out RaycastHit hit, float d) { hit = default; return false; }
-        public static bool Raycast(Ray r, out RaycastHit hit, float d, int mask) { hit = default; return false; }
-        public static RaycastHit[] RaycastAll(Ray r) => new RaycastHit[0];
-    }
     public struct LayerMask
     {
         int _mask;
         public int value { get => _mask; set => _mask = value; }
         public static implicit operator int(LayerMask m) => m._mask;
         public static implicit operator LayerMask(int i) => new LayerMask { _mask = i };
-        static readonly string[] _names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static int NameToLayer(string n) => Array.IndexOf(_names, n);
-        public static string LayerToName(int l) => l >= 0 && l < _names.Length ? _names[l] : "";
-        public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(i => i >= 0).Aggregate(0, (m, i) => m | (1 << i));
     }
 }

@@ -1,5 +1,4 @@
-// The engine stand-in's driver: the scene registry, the frame loop in Unity's message order, coroutines,
-// Invoke, deferred destruction, 2D triggers, input, and the calls that host/ and tests drive it with.
+// Stand-in for the Unity player loop, and the driver that host/ and tests call: the scene registry, frames in Unity's message order, coroutines, Invoke, deferred destruction, 2D triggers and input.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +25,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         public static event Action BeforeReset;
 
-        class InvokeEntry { public MonoBehaviour mb; public string method; public float at, repeat; }
+        class InvokeEntry { public MonoBehaviour mb; public string method; public float at; }
         static readonly List<(int due, Action act)> _nextFrame = new List<(int, Action)>();
 
         /// <summary>Runs the action in the next frame, after Update: how the plug-in stand-ins deliver their callbacks on the main thread.</summary>
@@ -246,7 +245,7 @@ namespace UnityEngine
         }
 
         // ---------- Invoke ----------
-        internal static void AddInvoke(MonoBehaviour mb, string m, float t, float repeat) => _invokes.Add(new InvokeEntry { mb = mb, method = m, at = time + t, repeat = repeat });
+        internal static void AddInvoke(MonoBehaviour mb, string m, float t) => _invokes.Add(new InvokeEntry { mb = mb, method = m, at = time + t });
         internal static void CancelInvoke(MonoBehaviour mb, string m) => _invokes.RemoveAll(e => e.mb == (object)mb && (m == null || e.method == m));
         internal static bool IsInvoking(MonoBehaviour mb, string m) => _invokes.Any(e => e.mb == (object)mb && (m == null || e.method == m));
         static void RunInvokes()
@@ -256,7 +255,7 @@ namespace UnityEngine
                 if (!_invokes.Contains(e)) continue;
                 if (!e.mb) { _invokes.Remove(e); continue; }
                 if (time < e.at) continue;
-                if (e.repeat > 0) e.at += e.repeat; else _invokes.Remove(e);
+                _invokes.Remove(e);
                 if (e.mb.gameObject.activeInHierarchy) SendMessageTo(e.mb, e.method);
             }
         }
@@ -311,7 +310,7 @@ namespace UnityEngine
                     var a = cols[i]; var b = cols[j];
                     if (a.gameObject == b.gameObject) continue;
                     if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-                    if (!Physics2D.GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer) && a.Overlaps(b))
+                    if (a.Overlaps(b))
                         now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
                 }
             foreach (var p in _contacts.ToArray())

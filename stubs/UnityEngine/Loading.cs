@@ -1,5 +1,4 @@
-// Stand-in for Resources, AssetBundle, WWW, AsyncOperation and SceneManagement: assets come from the
-// content folders copied beside the build (Resources/, StreamingAssets/); a bundle is a folder.
+// Stand-in for Resources, AssetBundle, WWW, AsyncOperation and SceneManagement: assets come from the content folders copied beside the build (Resources/, StreamingAssets/); a bundle is a folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,14 +13,11 @@ namespace UnityEngine
         internal bool _done = true;
         public bool isDone => _done;
         public float progress => _done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { _done = true; completed?.Invoke(this); }
     }
     public class ResourceRequest : AsyncOperation { internal Object _asset; public Object asset => _asset; }
-    public class AssetBundleRequest : AsyncOperation { internal Object _asset; public Object asset => _asset; public Object[] allAssets => _asset != null ? new[] { _asset } : new Object[0]; }
-    public class AssetBundleCreateRequest : AsyncOperation { internal AssetBundle _bundle; public AssetBundle assetBundle => _bundle; }
 
     public static class Resources
     {
@@ -40,10 +36,7 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path, Type t) => new ResourceRequest { _asset = Load(path, t) };
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { _asset = Load(path, typeof(T)) };
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-        public static void UnloadAsset(Object o) { }
         public static T GetBuiltinResource<T>(string path) where T : Object => (T)Views.Placeholder(Path.GetFileNameWithoutExtension(path), typeof(T));
-        public static Object[] FindObjectsOfTypeAll(Type t) => Object.FindObjectsOfType(t);
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>();
     }
 
@@ -63,10 +56,6 @@ namespace UnityEngine
         }
         public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path);
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) => LoadFromFile(path);
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { _bundle = LoadFromFile(path) };
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => LoadFromFileAsync(path);
-        public static AssetBundle LoadFromMemory(byte[] data) => null;
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] data) => new AssetBundleCreateRequest();
         public static AssetBundle[] GetAllLoadedAssetBundles() => _loaded.Where(b => b).ToArray();
         public static void UnloadAllAssetBundles(bool all) { foreach (var b in _loaded.ToArray()) b.Unload(all); }
 
@@ -88,25 +77,10 @@ namespace UnityEngine
             var o = Views.AssetFile(Locate(name), type) ?? Views.Placeholder(Path.GetFileNameWithoutExtension(name), type);
             return o is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : o;
         }
-        public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest { _asset = LoadAsset(name) };
-        public AssetBundleRequest LoadAssetAsync(string name, Type t) => new AssetBundleRequest { _asset = LoadAsset(name, t) };
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest { _asset = LoadAsset(name, typeof(T)) };
-        public Object[] LoadAllAssets() => GetAllAssetNames().Select(n => LoadAsset(n)).Where(o => o != null).ToArray();
         public T[] LoadAllAssets<T>() where T : Object => GetAllAssetNames().Select(n => LoadAsset<T>(n)).Where(o => o != null).ToArray();
-        public Object[] LoadAllAssets(Type t) => GetAllAssetNames().Select(n => LoadAsset(n, t)).Where(o => o != null).ToArray();
-        public AssetBundleRequest LoadAllAssetsAsync() => new AssetBundleRequest();
         public string[] GetAllAssetNames() => Directory.Exists(_folder) ? Directory.EnumerateFiles(_folder, "*", SearchOption.AllDirectories).Select(f => Path.GetRelativePath(_folder, f).Replace('\\', '/').ToLowerInvariant()).ToArray() : new string[0];
-        public string[] GetAllScenePaths() => new string[0];
         public bool Contains(string name) => File.Exists(Locate(name) + ".prefab") || GetAllAssetNames().Any(n => Path.GetFileNameWithoutExtension(n) == Path.GetFileNameWithoutExtension(name).ToLowerInvariant());
-        public bool isStreamedSceneAssetBundle => false;
         public void Unload(bool unloadAllLoadedObjects) { _loaded.Remove(this); _destroyed = true; }
-    }
-    public class AssetBundleManifest : Object
-    {
-        public string[] GetAllAssetBundles() => new string[0];
-        public string[] GetAllDependencies(string b) => new string[0];
-        public string[] GetDirectDependencies(string b) => new string[0];
-        public Hash128 GetAssetBundleHash(string b) => new Hash128();
     }
     public struct Hash128
     {
@@ -127,17 +101,6 @@ namespace UnityEngine
         public override int GetHashCode() => (int)(_a ^ _b ^ _c ^ _d);
     }
 
-    public class WWWForm
-    {
-        internal readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string k, string v) => _fields.Add(new KeyValuePair<string, string>(k, v));
-        public void AddField(string k, int v) => AddField(k, v.ToString());
-        public void AddBinaryData(string k, byte[] d) => AddField(k, Convert.ToBase64String(d));
-        public void AddBinaryData(string k, byte[] d, string f, string mime) => AddBinaryData(k, d);
-        public Dictionary<string, string> headers => new Dictionary<string, string>();
-        public byte[] data => new FormUrlEncodedContent(_fields).ReadAsByteArrayAsync().Result;
-    }
-
     /// <summary>Reads file:// URLs and plain paths at once; fetches http(s) URLs in the background (done when loaded).</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
@@ -146,9 +109,7 @@ namespace UnityEngine
         byte[] _bytes = new byte[0];
         string _error;
         public string url { get; }
-        public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
         public WWW(string url) : this(url, (byte[])null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, null) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -164,7 +125,6 @@ namespace UnityEngine
                         if (headers != null) foreach (var h in headers) req.Headers.TryAddWithoutValidation(h.Key, h.Value);
                         var resp = await Http.SendAsync(req);
                         _bytes = await resp.Content.ReadAsByteArrayAsync();
-                        responseHeaders = resp.Headers.Concat(resp.Content.Headers).ToDictionary(h => h.Key.ToUpperInvariant(), h => string.Join(",", h.Value));
                         if (!resp.IsSuccessStatusCode) _error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                     }
                     catch (Exception e) { _error = e.Message; }
@@ -180,20 +140,11 @@ namespace UnityEngine
         public bool isDone => _task == null || _task.IsCompleted;
         public override bool keepWaiting => !isDone;
         public float progress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
         public string error => isDone ? _error : null;
         public byte[] bytes => isDone ? _bytes : new byte[0];
-        public int bytesDownloaded => bytes.Length;
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
-        public Texture2D textureNonReadable => texture;
-        public AudioClip GetAudioClip() => new AudioClip { name = Path.GetFileNameWithoutExtension(url) };
-        public AudioClip GetAudioClip(bool threeD) => GetAudioClip();
         public AssetBundle assetBundle => AssetBundle.LoadFromFile(url);
-        public ThreadPriority threadPriority { get; set; }
-        public void LoadImageIntoTexture(Texture2D t) => t.LoadImage(bytes);
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url);
         public void Dispose() { }
@@ -202,61 +153,34 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
     public struct Scene
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
-        public bool IsValid() => true;
-        public string path => "Assets/Scenes/" + name + ".unity";
-        public GameObject[] GetRootGameObjects() => Engine.Roots().ToArray();
         public void GetRootGameObjects(List<GameObject> roots) { roots.Clear(); roots.AddRange(Engine.Roots()); }
-        public int rootCount => GetRootGameObjects().Length;
     }
     /// <summary>Scenes are not written: loading one keeps the DontDestroyOnLoad objects and drops the rest at the end of the frame.</summary>
     public static class SceneManager
     {
-        static Scene _active = new Scene { name = "Boot", buildIndex = 0 };
-        static readonly List<(Scene scene, LoadSceneMode mode, AsyncOperation op)> _pending = new List<(Scene, LoadSceneMode, AsyncOperation)>();
-        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
-        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => 1;
+        static Scene _active = new Scene { name = "Boot" };
+        static readonly List<(Scene scene, AsyncOperation op)> _pending = new List<(Scene, AsyncOperation)>();
         public static Scene GetActiveScene() => _active;
-        public static Scene GetSceneAt(int i) => _active;
-        public static Scene GetSceneByName(string n) => new Scene { name = n };
-        public static bool SetActiveScene(Scene s) { _active = s; return true; }
-        public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);
-        public static void LoadScene(int index) => LoadScene("Scene" + index, LoadSceneMode.Single);
-        public static void LoadScene(string name, LoadSceneMode mode) => _pending.Add((new Scene { name = name }, mode, null));
-        public static AsyncOperation LoadSceneAsync(string name) => LoadSceneAsync(name, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int index) => LoadSceneAsync("Scene" + index, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string name)
         {
             var op = new AsyncOperation { _done = false };
-            _pending.Add((new Scene { name = name }, mode, op));
+            _pending.Add((new Scene { name = name }, op));
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(string name) => new AsyncOperation();
         internal static void EndOfFrame()
         {
             foreach (var p in _pending.ToArray())
             {
                 _pending.Remove(p);
-                var old = _active;
-                if (p.mode == LoadSceneMode.Single)
-                {
-                    foreach (var r in Engine.Roots()) if (!r._dontDestroy) Engine.DestroyNow(r);
-                    sceneUnloaded?.Invoke(old);
-                    _active = p.scene;
-                    activeSceneChanged?.Invoke(old, _active);
-                }
-                sceneLoaded?.Invoke(p.scene, p.mode);
+                foreach (var r in Engine.Roots()) if (!r._dontDestroy) Engine.DestroyNow(r);
+                _active = p.scene;
                 foreach (var go in Engine.AllGameObjects())
                     foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.SendMessageTo(mb, "OnLevelWasLoaded", p.scene.buildIndex);
-                p.op?.Complete();
+                p.op.Complete();
             }
         }
         internal static void ResetState() { _pending.Clear(); _active = new Scene { name = "Boot" }; }

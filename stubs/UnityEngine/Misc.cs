@@ -1,5 +1,4 @@
-// Stand-in for smaller engine types: MaterialPropertyBlock, ShaderVariantCollection, AnimationCurve, Graphics,
-// StateMachineBehaviour, ControllerColliderHit, and namespaces the scripts import.
+// Stand-in for smaller engine types: MaterialPropertyBlock, ShaderVariantCollection, AnimationCurve, Graphics, StateMachineBehaviour, ControllerColliderHit, and namespaces the scripts import.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +17,7 @@ namespace UnityEngine
     }
     public class ShaderVariantCollection : Object
     {
-        public bool isWarmedUp { get; private set; }
-        public int shaderCount => 0;
-        public void WarmUp() { isWarmedUp = true; }
+        public void WarmUp() { }
     }
     [Serializable] public struct Keyframe { public float time, value, inTangent, outTangent; public Keyframe(float t, float v) { time = t; value = v; inTangent = outTangent = 0; } }
     /// <summary>A curve through its keys, linear between them.</summary>
@@ -31,7 +28,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] k) { keys = k; }
         public int length => keys.Length;
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => Linear(t0, v0, t1, v1);
         public float Evaluate(float t)
         {
             if (keys.Length == 0) return 0;
@@ -50,10 +46,7 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator a, AnimatorStateInfo s, int layer) { }
-        public virtual void OnStateUpdate(Animator a, AnimatorStateInfo s, int layer) { }
         public virtual void OnStateExit(Animator a, AnimatorStateInfo s, int layer) { }
-        public virtual void OnStateMove(Animator a, AnimatorStateInfo s, int layer) { }
-        public virtual void OnStateIK(Animator a, AnimatorStateInfo s, int layer) { }
     }
     public class ControllerColliderHit { public Collider collider; public GameObject gameObject => collider?.gameObject; public Vector3 point, normal, moveDirection; public float moveLength; }
 }
@@ -61,13 +54,8 @@ namespace UnityEngine.Rendering { public enum CameraEvent { BeforeImageEffects =
 namespace UnityEngine.Serialization { [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } } }
 namespace UnityEngine.Sprites
 {
-    public static class DataUtility
-    {
-        public static Vector4 GetOuterUV(Sprite s) => new Vector4(0, 0, 1, 1);
-        public static Vector4 GetInnerUV(Sprite s) => new Vector4(0, 0, 1, 1);
-        public static Vector4 GetPadding(Sprite s) => Vector4.zero;
-        public static Vector2 GetMinSize(Sprite s) => Vector2.zero;
-    }
+    // Scripts import this namespace (FineImage) but call none of its members; the class keeps the import resolving.
+    public static class DataUtility { }
 }
 namespace UnityEngine
 {
@@ -87,8 +75,6 @@ namespace UnityEngine
             color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
             return true;
         }
-        public static string ToHtmlStringRGB(Color c) { Color32 x = c; return $"{x.r:X2}{x.g:X2}{x.b:X2}"; }
-        public static string ToHtmlStringRGBA(Color c) { Color32 x = c; return $"{x.r:X2}{x.g:X2}{x.b:X2}{x.a:X2}"; }
     }
     public static class RectTransformUtility
     {
@@ -104,7 +90,6 @@ namespace UnityEngine
             local = new Vector2(p.x, p.y);
             return true;
         }
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rt, Vector2 screen, Camera cam, out Vector3 world) { world = screen; return true; }
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 world) => cam == null ? (Vector2)world : (Vector2)cam.WorldToScreenPoint(world);
     }
     public class GUISkin : Object { public GUIStyle box = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle(); }

@@ -1,5 +1,4 @@
-// Stand-in for Unity's prefab data: reads the project's views (JSON .prefab files) into prefab assets,
-// and clones objects for Instantiate, pointing references inside the original at their clones.
+// Stand-in for Unity's prefab data: reads the project's views (JSON .prefab files) into prefab assets, and clones objects for Instantiate, pointing references inside the original at their clones.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -13,11 +13,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime => Engine.FrameStep;
         public static float unscaledTime => Engine.unscaledTime;
         public static float realtimeSinceStartup => Engine.realTime;
-        public static float timeSinceLevelLoad => Engine.time;
-        public static float smoothDeltaTime => Engine.deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => Engine.time;
-        public static float maximumDeltaTime { get; set; } = 0.333f;
         public static int frameCount => Engine.frameCount;
         public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = Math.Max(0, value); }
     }
@@ -47,16 +43,12 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> _queued = new HashSet<KeyCode>(), _held = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> _queued = new HashSet<KeyCode>(), _held = new HashSet<KeyCode>();
         static bool _mouse, _mouseDown, _mouseUp, _pendDown, _pendUp;
         static Vector2 _pos, _lastPos;
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool mousePresent => true;
-        public static bool touchSupported => true;
-        public static bool anyKey => _held.Count > 0 || _mouse;
-        public static bool anyKeyDown => _down.Count > 0 || _mouseDown;
         public static Vector3 mousePosition => _pos;
-        public static Vector3 acceleration => Vector3.zero;
         public static int touchCount => _mouse || _mouseUp ? 1 : 0;
         public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
         public static Touch GetTouch(int i)
@@ -65,20 +57,11 @@ namespace UnityEngine
             return new Touch { fingerId = 0, position = _pos, rawPosition = _pos, deltaPosition = _pos - _lastPos, phase = phase, tapCount = 1, deltaTime = Time.deltaTime };
         }
         public static bool GetKey(KeyCode k) => _held.Contains(k);
-        public static bool GetKeyDown(KeyCode k) => _down.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => _up.Contains(k);
         public static bool GetKey(string k) => GetKey(Parse(k));
-        public static bool GetKeyDown(string k) => GetKeyDown(Parse(k));
-        public static bool GetKeyUp(string k) => GetKeyUp(Parse(k));
         static KeyCode Parse(string k) => Enum.TryParse(k.Replace(" ", ""), true, out KeyCode c) ? c : KeyCode.None;
         public static bool GetMouseButton(int b) => b == 0 && _mouse;
         public static bool GetMouseButtonDown(int b) => b == 0 && _mouseDown;
         public static bool GetMouseButtonUp(int b) => b == 0 && _mouseUp;
-        public static bool GetButton(string n) => false;
-        public static bool GetButtonDown(string n) => false;
-        public static bool GetButtonUp(string n) => false;
-        public static float GetAxis(string n) => 0f;
-        public static float GetAxisRaw(string n) => 0f;
 
         internal static void Queue(KeyCode k) => _queued.Add(k);
         internal static void Press(Vector2 p) { _pos = _lastPos = p; _pendDown = true; }
@@ -86,36 +69,22 @@ namespace UnityEngine
         internal static void Release(Vector2 p) { _pos = p; _pendUp = true; }
         internal static void BeginFrame()
         {
-            _up.Clear(); _up.UnionWith(_held); _held.Clear(); _down.Clear();
-            _held.UnionWith(_queued); _down.UnionWith(_queued); _up.ExceptWith(_held); _queued.Clear();
+            _held.Clear(); _held.UnionWith(_queued); _queued.Clear();
             _mouseDown = _pendDown; _mouseUp = _pendUp && !_pendDown;
             if (_pendDown) _mouse = true;
             if (_mouseUp) _mouse = false;
             _pendDown = false; if (_mouseUp) _pendUp = false;
         }
         internal static void EndFrame() { _lastPos = _pos; }
-        internal static void ResetState() { _queued.Clear(); _held.Clear(); _down.Clear(); _up.Clear(); _mouse = _mouseDown = _mouseUp = _pendDown = _pendUp = false; _pos = _lastPos = Vector2.zero; }
+        internal static void ResetState() { _queued.Clear(); _held.Clear(); _mouse = _mouseDown = _mouseUp = _pendDown = _pendUp = false; _pos = _lastPos = Vector2.zero; }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-    public struct Resolution { public int width, height, refreshRate; }
     public static class Screen
     {
         public static int width { get; set; } = 640;
         public static int height { get; set; } = 1136;
-        public static float dpi => 326f;
         public static Rect safeArea => new Rect(0, 0, width, height);
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; } = true;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
     public enum StackTraceLogType { None, ScriptOnly, Full }
@@ -128,7 +97,6 @@ namespace UnityEngine
         ChineseTraditional, Unknown, Hungarian = 18
     }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
 
     public static class Application
     {
@@ -161,20 +129,13 @@ namespace UnityEngine
         public static bool isWebPlayer => false;
         public static bool isPlaying => true;
         public static bool isFocused => true;
-        public static bool runInBackground { get; set; }
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string version => "1.0";
-        public static string identifier => "com.game.app";
-        public static string bundleIdentifier => identifier;
-        public static string productName => "Game";
-        public static string unityVersion => "5.6.0";
         public static int targetFrameRate { get; set; } = 30;
-        public static ThreadPriority backgroundLoadingPriority { get; set; }
         /// <summary>The network named by GAME_NETWORK (a NetworkReachability name), else a local network.</summary>
         public static NetworkReachability internetReachability =>
             Enum.TryParse(Environment.GetEnvironmentVariable("GAME_NETWORK"), true, out NetworkReachability r) ? r : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static StackTraceLogType stackTraceLogType { get; set; }
-        public static void SetStackTraceLogType(LogType t, StackTraceLogType s) { }
         public static SystemLanguage systemLanguage
         {
             get
@@ -184,7 +145,13 @@ namespace UnityEngine
             }
         }
         /// <summary>Ends the host after this frame.</summary>
-        public static void Quit() { quitting?.Invoke(); Engine.QuitRequested = true; }
+        public static void Quit()
+        {
+            quitting?.Invoke();
+            foreach (var go in Engine.AllGameObjects())
+                foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.SendMessageTo(mb, "OnApplicationQuit");
+            Engine.QuitRequested = true;
+        }
         public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); OpenedUrls.Add(url); }
         /// <summary>Every URL opened since the start (stand-in only).</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -192,8 +159,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-        public static ILogger unityLogger { get; } = new Logger();
         static void Write(object msg, LogType t)
         {
             string s = msg?.ToString() ?? "Null";
@@ -203,28 +168,17 @@ namespace UnityEngine
         }
         public static void Log(object m) => Write(m, LogType.Log);
         public static void Log(object m, Object ctx) => Write(m, LogType.Log);
-        public static void LogFormat(string f, params object[] a) => Write(string.Format(f, a), LogType.Log);
         public static void LogWarning(object m) => Write(m, LogType.Warning);
         public static void LogWarning(object m, Object ctx) => Write(m, LogType.Warning);
         public static void LogWarningFormat(string f, params object[] a) => Write(string.Format(f, a), LogType.Warning);
         public static void LogError(object m) => Write(m, LogType.Error);
         public static void LogError(object m, Object ctx) => Write(m, LogType.Error);
-        public static void LogErrorFormat(string f, params object[] a) => Write(string.Format(f, a), LogType.Error);
         public static void LogException(Exception e) => Write(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace, LogType.Exception);
         public static void LogException(Exception e, Object ctx) => LogException(e);
-        public static void LogAssertion(object m) => Write(m, LogType.Assert);
         public static void Assert(bool c) { if (!c) Write("Assertion failed", LogType.Assert); }
         public static void Assert(bool c, object m) { if (!c) Write(m, LogType.Assert); }
         public static void Break() { }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-        public static void DrawRay(Vector3 a, Vector3 b) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-        public static void ClearDeveloperConsole() { }
     }
-    public interface ILogger { bool logEnabled { get; set; } LogType filterLogType { get; set; } }
-    public class Logger : ILogger { public bool logEnabled { get; set; } = true; public LogType filterLogType { get; set; } = LogType.Log; }
 
     /// <summary>Preferences kept in a file (prefs.txt) under Application.persistentDataPath.</summary>
     public static class PlayerPrefs
@@ -254,8 +208,6 @@ namespace UnityEngine
         public static string GetString(string k) => GetString(k, "");
         public static string GetString(string k, string d) => Get(k, 's') ?? d;
         public static bool HasKey(string k) => Values.ContainsKey(k);
-        public static void DeleteKey(string k) { if (Values.Remove(k)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
@@ -266,7 +218,6 @@ namespace UnityEngine
     {
         public static string deviceModel => "Host";
         public static string deviceName => "host";
-        public static string deviceUniqueIdentifier => "host-device";
         public static string operatingSystem => Environment.OSVersion.ToString();
         public static string processorType => "cpu";
         public static int processorFrequency => 2000;
@@ -276,12 +227,10 @@ namespace UnityEngine
         public static string graphicsDeviceName => "none";
         public static int maxTextureSize => 4096;
         public static bool supportsImageEffects => true;
-        public static bool supportsRenderTextures => true;
     }
 
     public static class Handheld
     {
-        public static int VibrateCount { get; private set; }
-        public static void Vibrate() { VibrateCount++; }
+        public static void Vibrate() { }
     }
 }

@@ -14,26 +14,13 @@ namespace CalvaLor.Item
         public static void LoadBlurPrefab(PopManager popManager)
         {
             GameObject prefab = Resources.Load<GameObject>(BlurPrefabPath);
-            if (prefab == null || popManager.PopRoot == null)
-            {
-                Diagnostic.Warn("blur layer not loaded: " + BlurPrefabPath);
-                return;
-            }
-
             GameObject blurBG = Object.Instantiate(prefab);
             blurBG.name = prefab.name;
             blurBG.SetActive(false);
             blurBG.transform.SetParent(popManager.PopRoot, false);
             popManager._blurBG = blurBG;
             popManager.blur = blurBG.GetComponent<BlurBackground>();
-            if (popManager.blur != null)
-            {
-                if (popManager.blur.targetCameraObj == null && Camera.main != null)
-                {
-                    popManager.blur.targetCameraObj = Camera.main.gameObject;
-                }
-                popManager.blur.Init();
-            }
+            popManager.blur.Init();
         }
 
         /// <summary>

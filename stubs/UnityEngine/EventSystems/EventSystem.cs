@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.EventSystems: the event system, pointer data, handler interfaces, ExecuteEvents,
-// and a raycast that picks the top-most active raycast-target Graphic under a screen point.
+// Stand-in for UnityEngine.EventSystems: the event system, pointer data, handler interfaces, ExecuteEvents, and a raycast that picks the top-most active raycast-target Graphic under a screen point.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,16 +25,14 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData e); }
     public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData e); }
 
-    public enum MoveDirection { Left, Up, Right, Down, None }
-    public class AbstractEventData { protected bool m_Used; public virtual void Use() { m_Used = true; } public virtual void Reset() { m_Used = false; } public virtual bool used => m_Used; }
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         public BaseEventData(EventSystem es) { eventSystem = es; }
         public EventSystem eventSystem { get; }
         public BaseInputModule currentInputModule => eventSystem?.currentInputModule;
-        public GameObject selectedObject { get => eventSystem?.currentSelectedGameObject; set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value); } }
+        public virtual void Reset() { }
     }
-    public class AxisEventData : BaseEventData { public AxisEventData(EventSystem es) : base(es) { } public Vector2 moveVector; public MoveDirection moveDir; }
+    public class AxisEventData : BaseEventData { public AxisEventData(EventSystem es) : base(es) { } public Vector2 moveVector; }
     public struct RaycastResult
     {
         public GameObject gameObject;
@@ -52,30 +49,18 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left, Right, Middle }
         public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
         public PointerEventData(EventSystem es) : base(es) { }
-        public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; private set; }
         public GameObject rawPointerPress { get; set; }
-        GameObject _press;
-        public GameObject pointerPress { get => _press; set { if (_press != value) { lastPress = _press; _press = value; } } }
+        public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
-        public List<GameObject> hovered = new List<GameObject>();
         public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
-        public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; } = true;
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public Camera enterEventCamera => null;
         public Camera pressEventCamera => null;
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0;
-        public bool IsScrolling() => scrollDelta.sqrMagnitude > 0;
     }
 
     public abstract class UIBehaviour : MonoBehaviour
@@ -92,33 +77,22 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDidApplyAnimationProperties() { }
         protected virtual void OnCanvasGroupChanged() { }
         protected virtual void OnCanvasHierarchyChanged() { }
-        public bool IsDestroyed() => !this;
-        protected virtual void OnValidate() { }
         protected virtual void Reset() { }
     }
 
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        GameObject _selected;
-        public GameObject currentSelectedGameObject => _selected;
-        public GameObject firstSelectedGameObject { get; set; }
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
         public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
-        public bool alreadySelecting => false;
         protected override void OnEnable() { current = this; }
         protected override void OnDisable() { if (current == this) current = null; }
-        public void SetSelectedGameObject(GameObject go) => _selected = go;
-        public void SetSelectedGameObject(GameObject go, BaseEventData d) => _selected = go;
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-        public bool IsPointerOverGameObject(int pointerId) => RaycastTop(Input.mousePosition) != null;
+        public void SetSelectedGameObject(GameObject go) { }
+        public void SetSelectedGameObject(GameObject go, BaseEventData d) { }
         public void RaycastAll(PointerEventData data, List<RaycastResult> results)
         {
             results.Clear();
             results.AddRange(Hits(data.position).Select(g => new RaycastResult { gameObject = g, screenPosition = data.position }));
         }
-        public void UpdateModules() { }
 
         /// <summary>Raycast-target Graphics under the point, top-most (last drawn) first.</summary>
         internal static List<GameObject> Hits(Vector2 screen)
@@ -139,51 +113,23 @@ namespace UnityEngine.EventSystems
         }
         internal static GameObject RaycastTop(Vector2 screen) => Hits(screen).FirstOrDefault();
     }
-    public abstract class BaseInputModule : UIBehaviour { public virtual void Process() { } public BaseInput input => null; }
-    public class PointerInputModule : BaseInputModule { public const int kMouseLeftId = -1; }
-    public class StandaloneInputModule : PointerInputModule { public bool forceModuleActive { get; set; } }
-    public class TouchInputModule : PointerInputModule { }
-    public class BaseInput : UIBehaviour { }
+    public abstract class BaseInputModule : UIBehaviour { }
+    public class StandaloneInputModule : BaseInputModule { }
     public abstract class BaseRaycaster : UIBehaviour
     {
-        public virtual Camera eventCamera => null;
         public virtual void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
-        public virtual int sortOrderPriority => 0;
-        public virtual int renderOrderPriority => 0;
     }
     public class PhysicsRaycaster : BaseRaycaster { }
-    public class Physics2DRaycaster : PhysicsRaycaster { }
-
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
-    {
-        [Serializable] public class TriggerEvent : UnityEngine.Events.UnityEvent<BaseEventData> { }
-        [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
-        public List<Entry> triggers = new List<Entry>();
-        void Fire(EventTriggerType t, BaseEventData d) { foreach (var e in triggers) if (e.eventID == t) e.callback.Invoke(d); }
-        public void OnPointerClick(PointerEventData d) => Fire(EventTriggerType.PointerClick, d);
-        public void OnPointerDown(PointerEventData d) => Fire(EventTriggerType.PointerDown, d);
-        public void OnPointerUp(PointerEventData d) => Fire(EventTriggerType.PointerUp, d);
-    }
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
 
     public static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler => (h, d) => h.OnPointerEnter((PointerEventData)d);
-        public static EventFunction<IPointerExitHandler> pointerExitHandler => (h, d) => h.OnPointerExit((PointerEventData)d);
         public static EventFunction<IPointerDownHandler> pointerDownHandler => (h, d) => h.OnPointerDown((PointerEventData)d);
         public static EventFunction<IPointerUpHandler> pointerUpHandler => (h, d) => h.OnPointerUp((PointerEventData)d);
         public static EventFunction<IPointerClickHandler> pointerClickHandler => (h, d) => h.OnPointerClick((PointerEventData)d);
-        public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag => (h, d) => h.OnInitializePotentialDrag((PointerEventData)d);
         public static EventFunction<IBeginDragHandler> beginDragHandler => (h, d) => h.OnBeginDrag((PointerEventData)d);
         public static EventFunction<IDragHandler> dragHandler => (h, d) => h.OnDrag((PointerEventData)d);
         public static EventFunction<IEndDragHandler> endDragHandler => (h, d) => h.OnEndDrag((PointerEventData)d);
-        public static EventFunction<IDropHandler> dropHandler => (h, d) => h.OnDrop((PointerEventData)d);
-        public static EventFunction<IScrollHandler> scrollHandler => (h, d) => h.OnScroll((PointerEventData)d);
-        public static EventFunction<ISelectHandler> selectHandler => (h, d) => h.OnSelect(d);
-        public static EventFunction<IDeselectHandler> deselectHandler => (h, d) => h.OnDeselect(d);
-        public static EventFunction<ISubmitHandler> submitHandler => (h, d) => h.OnSubmit(d);
-        public static EventFunction<ICancelHandler> cancelHandler => (h, d) => h.OnCancel(d);
 
         static IEnumerable<T> Handlers<T>(GameObject go) where T : IEventSystemHandler =>
             go == null || !go.activeInHierarchy ? Enumerable.Empty<T>() : go.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled);

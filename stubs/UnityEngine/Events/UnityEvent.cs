@@ -10,23 +10,16 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 a, T1 b);
     public delegate void UnityAction<T0, T1, T2>(T0 a, T1 b, T2 c);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 a, T1 b, T2 c, T3 d);
-    public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
-    public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
 
     [Serializable]
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> _listeners = new List<Delegate>();
         public void RemoveAllListeners() => _listeners.Clear();
-        public int GetPersistentEventCount() => 0;
-        public string GetPersistentMethodName(int i) => "";
-        public Object GetPersistentTarget(int i) => null;
-        public void SetPersistentListenerState(int i, UnityEventCallState s) { }
         protected void Invoke(params object[] args)
         {
             foreach (var d in _listeners.ToArray()) d.DynamicInvoke(args);
         }
-        public static MethodInfo GetValidMethodInfo(object obj, string functionName, Type[] argumentTypes) => obj.GetType().GetMethod(functionName, argumentTypes);
     }
     [Serializable] public class UnityEvent : UnityEventBase
     {

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP's ConfigurationBuilder, StandardPurchasingModule, IDs and the store names.
+// Stand-in for Unity IAP's ConfigurationBuilder, StandardPurchasingModule and IDs.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,9 +17,6 @@ namespace UnityEngine.Purchasing
         StandardPurchasingModule() { }
         public static StandardPurchasingModule Instance() => _instance ??= new StandardPurchasingModule();
     }
-
-    public static class AppleAppStore { public const string Name = "AppleAppStore"; }
-    public static class GooglePlay { public const string Name = "GooglePlay"; }
 
     /// <summary>A product's id in given stores; this store uses the id for the first store it is given for.</summary>
     public class IDs : IEnumerable<KeyValuePair<string, string>>

@@ -19,7 +19,6 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; internal set; } = true;
         public string transactionID { get; internal set; }
         public string receipt { get; internal set; }
-        public bool hasReceipt => !string.IsNullOrEmpty(receipt);
         internal Product(ProductDefinition definition) { this.definition = definition; }
     }
 
@@ -30,7 +29,6 @@ namespace UnityEngine.Purchasing
         public Product[] all => _products.ToArray();
         public HashSet<Product> set => new HashSet<Product>(_products);
         public Product WithID(string id) => _products.FirstOrDefault(p => p.definition.id == id);
-        public Product WithStoreSpecificID(string id) => _products.FirstOrDefault(p => p.definition.storeSpecificId == id);
     }
 
     public class PurchaseEventArgs

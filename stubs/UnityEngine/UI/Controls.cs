@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.UI controls (Selectable, Button, Toggle, ToggleGroup, ScrollRect, Scrollbar, Slider, Dropdown, InputField):
-// they react to the pointer events that Engine.Tap and Engine.Drag send.
+// Stand-in for UnityEngine.UI controls (Selectable, Button, Toggle, ToggleGroup, ScrollRect, Dropdown): they react to the pointer events that Engine.Tap and Engine.Drag send.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,13 +9,11 @@ namespace UnityEngine.UI
 {
     [Serializable] public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor, selectedColor;
+        public Color normalColor, highlightedColor, pressedColor, disabledColor;
         public float colorMultiplier, fadeDuration;
         public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = Color.gray, colorMultiplier = 1, fadeDuration = 0.1f };
     }
     [Serializable] public struct SpriteState { public Sprite highlightedSprite, pressedSprite, disabledSprite, selectedSprite; }
-    [Serializable] public struct Navigation { public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 } public Mode mode; public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic }; }
-    [Serializable] public class AnimationTriggers { public string normalTrigger = "Normal", highlightedTrigger = "Highlighted", pressedTrigger = "Pressed", disabledTrigger = "Disabled"; }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
@@ -30,11 +27,8 @@ namespace UnityEngine.UI
         public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public SpriteState spriteState { get; set; }
-        public AnimationTriggers animationTriggers { get; set; } = new AnimationTriggers();
-        public Navigation navigation { get; set; } = Navigation.defaultNavigation;
         public Animator animator => GetComponent<Animator>();
         protected SelectionState currentSelectionState { get; private set; }
-        public static List<Selectable> allSelectables => Object.FindObjectsOfType<Selectable>().ToList();
         public virtual bool IsInteractable() => m_Interactable && !GetComponentsInParent<CanvasGroup>().Any(c => c.enabled && !c.interactable);
         protected virtual void DoStateTransition(SelectionState state, bool instant)
         {
@@ -63,12 +57,10 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
         public Graphic graphic;
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public ToggleEvent onValueChanged = new ToggleEvent();
         public ToggleGroup group
         {
@@ -107,23 +99,15 @@ namespace UnityEngine.UI
             foreach (var o in _toggles.ToArray()) if (o != t) { if (notify) o.isOn = false; else o.SetIsOnWithoutNotify(false); }
         }
         public bool AnyTogglesOn() => _toggles.Any(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => _toggles.Where(t => t.isOn);
-        public void SetAllTogglesOff() { foreach (var t in _toggles.ToArray()) t.isOn = false; }
     }
 
     /// <summary>Moves its content with the drag, on the axes it allows, and reports the normalized position.</summary>
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IInitializePotentialDragHandler, IScrollHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true, vertical = true;
-        public MovementType movementType = MovementType.Elastic;
-        public float elasticity = 0.1f, decelerationRate = 0.135f, scrollSensitivity = 1f;
-        public bool inertia = true;
-        public Scrollbar horizontalScrollbar, verticalScrollbar;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public Vector2 velocity { get; set; }
         public RectTransform viewRect => viewport != null ? viewport : transform as RectTransform;
@@ -166,45 +150,13 @@ namespace UnityEngine.UI
         public virtual void Rebuild(CanvasUpdate u) { }
     }
 
-    public class Scrollbar : Selectable
-    {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-        float _value;
-        public float value { get => _value; set { _value = Mathf.Clamp01(value); onValueChanged.Invoke(_value); } }
-        public float size { get; set; } = 0.2f;
-        public int numberOfSteps { get; set; }
-        public Direction direction { get; set; }
-        public RectTransform handleRect { get; set; }
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-    }
-
-    public class Slider : Selectable
-    {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        float _value;
-        public float minValue { get; set; } = 0f;
-        public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
-        public float value { get => _value; set { var v = Mathf.Clamp(value, minValue, maxValue); if (wholeNumbers) v = Mathf.Round(v); if (v == _value) return; _value = v; onValueChanged.Invoke(v); } }
-        public float normalizedValue { get => Mathf.InverseLerp(minValue, maxValue, value); set => this.value = Mathf.Lerp(minValue, maxValue, value); }
-        public RectTransform fillRect { get; set; }
-        public RectTransform handleRect { get; set; }
-        public Direction direction { get; set; }
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-    }
-
     public class Dropdown : Selectable, IPointerClickHandler
     {
         [Serializable] public class OptionData { public string text; public Sprite image; public OptionData() { } public OptionData(string t) { text = t; } public OptionData(Sprite i) { image = i; } public OptionData(string t, Sprite i) { text = t; image = i; } }
-        [Serializable] public class OptionDataList { public List<OptionData> options = new List<OptionData>(); }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         [SerializeField] int m_Value;
         public Text captionText;
-        public Image captionImage;
         public Text itemText;
-        public Image itemImage;
         public RectTransform template;
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
@@ -241,21 +193,5 @@ namespace UnityEngine.UI
         }
         public void Hide() { foreach (var item in _items) if (item) Destroy(item.gameObject); _items.Clear(); }
         public virtual void OnPointerClick(PointerEventData e) => Show();
-    }
-
-    public class InputField : Selectable
-    {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        string _text = "";
-        public string text { get => _text; set { _text = value ?? ""; if (textComponent != null) textComponent.text = _text; onValueChanged.Invoke(_text); } }
-        public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
-        public int characterLimit { get; set; }
-        public bool isFocused => false;
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public void ActivateInputField() { }
-        public void DeactivateInputField() { }
     }
 }

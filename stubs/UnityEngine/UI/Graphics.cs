@@ -10,23 +10,19 @@ namespace UnityEngine.UI
     {
         readonly List<UIVertex> _verts = new List<UIVertex>(); readonly List<int> _idx = new List<int>();
         public int currentVertCount => _verts.Count;
-        public int currentIndexCount => _idx.Count;
         public void Clear() { _verts.Clear(); _idx.Clear(); }
         public void PopulateUIVertex(ref UIVertex v, int i) { v = _verts[i]; }
         public void SetUIVertex(UIVertex v, int i) { _verts[i] = v; }
         public void AddVert(UIVertex v) => _verts.Add(v);
         public void AddVert(Vector3 p, Color32 c, Vector2 uv) => _verts.Add(new UIVertex { position = p, color = c, uv0 = uv });
         public void AddTriangle(int a, int b, int c) { _idx.Add(a); _idx.Add(b); _idx.Add(c); }
-        public void AddUIVertexQuad(UIVertex[] q) { int s = _verts.Count; _verts.AddRange(q); AddTriangle(s, s + 1, s + 2); AddTriangle(s + 2, s + 3, s); }
         public void AddUIVertexStream(List<UIVertex> v, List<int> idx) { int s = _verts.Count; _verts.AddRange(v); foreach (var i in idx) _idx.Add(s + i); }
         public void AddUIVertexTriangleStream(List<UIVertex> v) { foreach (var x in v) { _idx.Add(_verts.Count); _verts.Add(x); } }
         public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); foreach (var i in _idx) stream.Add(_verts[i]); }
-        public void FillMesh(Mesh m) { }
         public void Dispose() { }
     }
     public interface IMaterialModifier { Material GetModifiedMaterial(Material baseMaterial); }
     public interface IMeshModifier { void ModifyMesh(VertexHelper vh); }
-    public interface ICanvasElement { void Rebuild(CanvasUpdate executing); Transform transform { get; } }
     public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender }
 
     [RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
@@ -39,8 +35,6 @@ namespace UnityEngine.UI
         public virtual Color color { get => m_Color; set { m_Color = value; SetVerticesDirty(); } }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public virtual Material material { get => m_Material ?? (m_Material = defaultGraphicMaterial); set => m_Material = value; }
-        public virtual Material materialForRendering => material;
-        public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
@@ -49,12 +43,9 @@ namespace UnityEngine.UI
         public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
         public virtual void SetVerticesDirty() { }
         public virtual void SetMaterialDirty() { }
-        public virtual void SetLayoutDirty() { }
         public virtual void SetNativeSize() { }
         public virtual void Rebuild(CanvasUpdate u) { }
         public virtual bool Raycast(Vector2 sp, Camera cam) => raycastTarget;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
-        public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) => canvasRenderer.SetColor(c);
         /// <summary>A quad over the rect, as a plain graphic draws.</summary>
         protected virtual void OnPopulateMesh(VertexHelper vh)
         {
@@ -66,39 +57,22 @@ namespace UnityEngine.UI
         }
         /// <summary>Whether the graphic puts anything on the screen (the engine stand-in's ScreenText asks).</summary>
         internal bool DrawsSomething() { var vh = new VertexHelper(); try { OnPopulateMesh(vh); } catch (Exception) { return true; } return vh.currentVertCount > 0; }
-        protected virtual void UpdateGeometry() { var vh = new VertexHelper(); OnPopulateMesh(vh); foreach (var m in GetComponents<IMeshModifier>()) m.ModifyMesh(vh); }
         protected virtual void UpdateMaterial() { }
-        public virtual void GraphicUpdateComplete() { }
-        public virtual void LayoutComplete() { }
     }
     public abstract class MaskableGraphic : Graphic, IMaterialModifier
     {
-        public bool maskable { get; set; } = true;
         public virtual Material GetModifiedMaterial(Material m) => m;
-        public virtual void RecalculateClipping() { }
-        public virtual void RecalculateMasking() { }
     }
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
-        public enum Origin360 { Bottom, Right, Top, Left }
         [SerializeField] Sprite m_Sprite;
         public Sprite sprite { get => m_Sprite; set { m_Sprite = value; SetAllDirty(); } }
         public Sprite overrideSprite { get => sprite; set => sprite = value; }
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
         public float fillAmount { get => _fill; set => _fill = Mathf.Clamp01(value); }
         float _fill = 1f;
-        public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
-        public bool fillCenter { get; set; } = true;
-        public bool preserveAspect { get; set; }
-        public float alphaHitTestMinimumThreshold { get; set; }
         public override Texture mainTexture => sprite?.texture;
-        public bool hasBorder => false;
         public float pixelsPerUnit => 100f;
     }
     public class RawImage : MaskableGraphic
@@ -114,148 +88,56 @@ namespace UnityEngine.UI
         public virtual string text { get => m_Text; set { m_Text = value ?? ""; SetVerticesDirty(); } }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public int resizeTextMinSize { get; set; }
-        public int resizeTextMaxSize { get; set; }
-        public float lineSpacing { get; set; } = 1f;
-        public bool alignByGeometry { get; set; }
         public HorizontalWrapMode horizontalOverflow { get; set; }
-        public VerticalWrapMode verticalOverflow { get; set; }
         public virtual float preferredWidth => text.Length * fontSize * 0.6f;
         public virtual float preferredHeight => fontSize * 1.2f * (1 + text.Split('\n').Length - 1);
         public float pixelsPerUnit => 1f;
-        public TextGenerator cachedTextGenerator { get; } = new TextGenerator();
-        public TextGenerator cachedTextGeneratorForLayout { get; } = new TextGenerator();
-        public TextGenerationSettings GetGenerationSettings(Vector2 extents) => new TextGenerationSettings { font = font, fontSize = fontSize, generationExtents = extents };
         public override Texture mainTexture => font?.material?.mainTexture;
-        public void FontTextureChanged() { }
     }
     public class Mask : UIBehaviour, IMaterialModifier
     {
-        public bool showMaskGraphic { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
         public Graphic graphic => GetComponent<Graphic>();
         public virtual Material GetModifiedMaterial(Material m) => m;
-        public virtual bool MaskEnabled() => IsActive();
     }
-    public class RectMask2D : UIBehaviour { }
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
     {
         protected Graphic graphic => GetComponent<Graphic>();
         public abstract void ModifyMesh(VertexHelper vh);
         public virtual void ModifyMesh(Mesh mesh) { }
     }
-    public class Shadow : BaseMeshEffect
-    {
-        public Color effectColor { get; set; } = new Color(0, 0, 0, 0.5f);
-        public Vector2 effectDistance { get; set; } = new Vector2(1, -1);
-        public bool useGraphicAlpha { get; set; } = true;
-        public override void ModifyMesh(VertexHelper vh) { }
-    }
-    public class Outline : Shadow { }
-    public class PositionAsUV1 : BaseMeshEffect { public override void ModifyMesh(VertexHelper vh) { } }
     public class GraphicRaycaster : EventSystems.BaseRaycaster
     {
-        public enum BlockingObjects { None, TwoD, ThreeD, All }
-        public bool ignoreReversedGraphics { get; set; } = true;
-        public BlockingObjects blockingObjects { get; set; }
     }
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-        public ScaleMode uiScaleMode { get; set; }
-        public ScreenMatchMode screenMatchMode { get; set; }
-        public Vector2 referenceResolution { get; set; } = new Vector2(640, 1136);
         public float matchWidthOrHeight { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
         protected override void OnEnable() { GetComponent<Canvas>()?.FitScreen(); }
     }
 
-    public enum TextAnchor_ { }
-    public class TextGenerator
-    {
-        public int characterCount => 0;
-        public int lineCount => 1;
-        public IList<UICharInfo> characters { get; } = new List<UICharInfo>();
-        public IList<UILineInfo> lines { get; } = new List<UILineInfo>();
-        public IList<UIVertex> verts { get; } = new List<UIVertex>();
-        public bool Populate(string s, TextGenerationSettings st) => true;
-        public float GetPreferredWidth(string s, TextGenerationSettings st) => s.Length * st.fontSize * 0.6f;
-        public float GetPreferredHeight(string s, TextGenerationSettings st) => st.fontSize * 1.2f;
-        public void Invalidate() { }
-    }
-    public struct TextGenerationSettings { public Font font; public int fontSize; public Vector2 generationExtents; public Color color; public float lineSpacing; public bool richText; public float scaleFactor; public FontStyle fontStyle; public TextAnchor textAnchor; public bool resizeTextForBestFit; public HorizontalWrapMode horizontalOverflow; public VerticalWrapMode verticalOverflow; public Vector2 pivot; public bool updateBounds; public bool generateOutOfBounds; public bool alignByGeometry; public int resizeTextMinSize, resizeTextMaxSize; }
-    public struct UICharInfo { public Vector2 cursorPos; public float charWidth; }
-    public struct UILineInfo { public int startCharIdx; public int height; public float topY; public float leading; }
-
     // ---------- layout ----------
     public abstract class LayoutGroup : UIBehaviour
     {
         public RectOffset padding { get; set; } = new RectOffset();
-        public TextAnchor childAlignment { get; set; }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-        public virtual void SetLayoutHorizontal() { }
-        public virtual void SetLayoutVertical() { }
     }
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-        public enum Axis { Horizontal, Vertical }
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
         public Vector2 spacing { get; set; }
-        public Corner startCorner { get; set; }
-        public Axis startAxis { get; set; }
-        public Constraint constraint { get; set; }
-        public int constraintCount { get; set; } = 2;
-    }
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
-        public bool childControlWidth { get; set; }
-        public bool childControlHeight { get; set; }
-    }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
-        public virtual void SetLayoutHorizontal() { }
-        public virtual void SetLayoutVertical() { }
-    }
-    public class LayoutElement : UIBehaviour
-    {
-        public bool ignoreLayout { get; set; }
-        public float minWidth { get; set; } = -1; public float minHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1; public float preferredHeight { get; set; } = -1;
-        public float flexibleWidth { get; set; } = -1; public float flexibleHeight { get; set; } = -1;
     }
     public static class DefaultControls
     {
         public struct Resources { public Sprite standard, background, inputField, knob, checkmark, dropdown, mask; }
         public static GameObject CreateImage(Resources r) => new GameObject("Image", typeof(RectTransform), typeof(Image));
     }
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform rt) { }
-        public static void MarkLayoutForRebuild(RectTransform rt) { }
-    }
 }
 
 namespace UnityEngine
 {
     public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     [Serializable] public class RectOffset
     {
