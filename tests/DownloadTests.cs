@@ -155,6 +155,30 @@ namespace Tests
         }
 
         [Fact]
+        public void ThreeServerErrorsInARowSwitchToTheNextMirror()
+        {
+            Boot();
+            var data = Bytes(100 * 1024);
+            using var server = new FileServer();
+            using var mirror = new FileServer();
+            server.Fail = range => range.EndsWith("-") ? 0 : 500;   // the size answers, every fragment fails
+            string url = server.Put("file.bin", data);
+            mirror.Put(url.Substring("http://".Length), data);     // a mirror serves host/path of the original
+            HttpDownloadService.ProxyList = new List<string> { new Uri(mirror.Url).Authority };
+            var ends = Download(url, 1, Crc(data));
+            for (int tries = 1; tries <= 3; tries++)
+            {
+                Until(() => TestBoot.Find("confirm") != null && server.Log.Count(s => s.EndsWith("-102399")) == tries);
+                Assert.Contains("发现服务器错误，请重试！", Engine.ScreenText());
+                Engine.Tap(TestBoot.Find("confirm"));
+                Engine.Step();
+            }
+            Until(() => ends.Count > 0);
+            Assert.Equal(data, File.ReadAllBytes(Storage("dl/file.bin")));
+            Assert.Equal(new[] { url.Substring("http://".Length) + " bytes=0-102399" }, mirror.Log);
+        }
+
+        [Fact]
         public void FileToolsChecksumUnzipAndDeleteByList()
         {
             Boot();
