@@ -93,6 +93,13 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> Behaviours(GameObject go) => go._components.OfType<MonoBehaviour>().ToArray();
 
+        /// <summary>Sends a message to every MonoBehaviour of every object, as Unity does for application and level messages.</summary>
+        internal static void Broadcast(string name, object arg = null)
+        {
+            foreach (var go in AllGameObjects())
+                foreach (var mb in Behaviours(go)) SendMessageTo(mb, name, arg);
+        }
+
         internal static void OnComponentAdded(Component c)
         {
             if (c is MonoBehaviour mb && c.gameObject.activeInHierarchy)
@@ -303,13 +310,14 @@ namespace UnityEngine
         {
             var cols = AllGameObjects().Where(g => g._inScene && g.activeInHierarchy)
                 .SelectMany(g => g._components.OfType<Collider2D>()).Where(c => c.enabled && !c._destroyed).ToList();
+            var hasBody = cols.Select(c => c.attachedRigidbody != null).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     var a = cols[i]; var b = cols[j];
                     if (a.gameObject == b.gameObject) continue;
-                    if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
+                    if (!hasBody[i] && !hasBody[j]) continue;
                     if (a.Overlaps(b))
                         now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
                 }

@@ -178,8 +178,7 @@ namespace UnityEngine.SceneManagement
                 _pending.Remove(p);
                 foreach (var r in Engine.Roots()) if (!r._dontDestroy) Engine.DestroyNow(r);
                 _active = p.scene;
-                foreach (var go in Engine.AllGameObjects())
-                    foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.SendMessageTo(mb, "OnLevelWasLoaded", p.scene.buildIndex);
+                Engine.Broadcast("OnLevelWasLoaded", p.scene.buildIndex);
                 p.op.Complete();
             }
         }

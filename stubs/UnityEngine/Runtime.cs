@@ -148,8 +148,7 @@ namespace UnityEngine
         public static void Quit()
         {
             quitting?.Invoke();
-            foreach (var go in Engine.AllGameObjects())
-                foreach (var mb in go.GetComponents<MonoBehaviour>()) Engine.SendMessageTo(mb, "OnApplicationQuit");
+            Engine.Broadcast("OnApplicationQuit");
             Engine.QuitRequested = true;
         }
         public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); OpenedUrls.Add(url); }
