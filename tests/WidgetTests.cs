@@ -78,6 +78,9 @@ namespace Tests
             Engine.Run(0.2f);
             Assert.Equal(new[] { 5, 6, 7, 8 }, Shown());
             Assert.True(view.GetComponentsInChildren<UnlimitedItem>(true).Length <= 7);
+
+            list.GoTail();
+            Assert.Equal(new[] { 96, 97, 98, 99 }, Shown());
         }
 
         [Fact]
@@ -146,6 +149,13 @@ namespace Tests
             Assert.True(Shows("loading_p"));
             Waiting.NotifyDispose();
             Engine.Step();
+            Assert.False(Shows("loading_p"));
+
+            // Never disposed: the timeout closes it, ticked by the app's CC action ticker.
+            Waiting.NotifyShow(0.1f, 1f);
+            Engine.Run(0.5f);
+            Assert.True(Shows("loading_p"));
+            Engine.Run(1f);
             Assert.False(Shows("loading_p"));
         }
 
@@ -264,12 +274,21 @@ namespace Tests
             MainScreen();
             var canvas = Object.Instantiate(Load("debug_canvas"));
             DebugCanvas.addOpenHandler(c => c.AddDebugButton("Canvases", () => SceneProfiler.enableCanvasCheck(c.GetComponent<Canvas>())));
+            bool refilled = false;
+            DebugCanvas.addOpenHandler(c => c.AddDebugButton("Cheats/Refill fuel", () => refilled = true));
+            DebugCanvas.addOpenHandler(c => c.AddDebugInfo("Frame", () => "frame " + Time.frameCount));
             Engine.Step();
             var toggle = Child(canvas, "switch");
             Engine.Tap(toggle);
             Engine.Tap(toggle);
             Engine.Run(0.5f);
             Assert.Matches(@"fps_text: \d", Engine.ScreenText());
+            Assert.Contains("label: Canvases", Engine.ScreenText());
+            Assert.Matches(@"text: frame \d", Engine.ScreenText());
+            Assert.Contains("label: Cheats", Engine.ScreenText());
+            Engine.Tap(TestBoot.Find("menu(Clone)"));
+            Engine.Tap(TestBoot.Find("Refill fuel"));
+            Assert.True(refilled);
 
             Engine.Tap(TestBoot.Find("Canvases"));
             Assert.NotEmpty(Object.FindObjectsOfType<SceneProfiler.CanvasTesterImage>());

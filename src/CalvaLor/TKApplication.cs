@@ -6,8 +6,8 @@ namespace CalvaLor
     /// <summary>
     /// Base of the app object. On wake it sets up the system manager and the services the game
     /// fetches: the asset service with its manifest, the scene loader, the stage runner, the camera
-    /// manager, the event service, the image download service and the shader manager. On start the
-    /// system manager gets the app's PopList for the system dialogs.
+    /// manager, the event service, the image download service, the shader manager and the CC action
+    /// ticker. On start the system manager gets the app's PopList for the system dialogs.
     /// </summary>
     public class TKApplication : TKBehaviour
     {
@@ -44,6 +44,8 @@ namespace CalvaLor
             RunNow(gameObject.AddComponent<DownloadService>().Initialize());
             // The shader manager registers once the based shaders have loaded, in a later frame.
             StartCoroutine(gameObject.AddComponent<ShaderManager>().Initialize());
+            // One ticker of the CC actions and timers for the whole app: its lists are static.
+            gameObject.AddComponent<TKAction.TKActionBehaviour>();
             // Script binders get their proxies from here (see ScriptBehaviourProxy).
             WelviVio.ScriptBinding.ScriptBehaviourBinder.proxyCreator = WelviVio.ScriptBinding.ScriptBehaviourProxy.Create;
         }

@@ -265,7 +265,7 @@ namespace CalvaLor.Item
             }
 
             float show_pixel_min = (-this.ContentPositon) * _directionFactor;
-            float show_pixel_max = show_pixel_min + _viewSize * _directionFactor;
+            float show_pixel_max = show_pixel_min + _viewSize;
 
             //从左往右排列
             foreach (UnlimitedItem item in _showItemList)
@@ -283,7 +283,7 @@ namespace CalvaLor.Item
                 // the first row starting beyond the view end.
                 if ((position + itemsize * _directionFactor) * _directionFactor > show_pixel_min)
                 {
-                    if (position * _directionFactor > show_pixel_max * _directionFactor)
+                    if (position * _directionFactor > show_pixel_max)
                     {
                         break;
                     }
