@@ -257,11 +257,14 @@ namespace Tests
             Assert.Equal(64, Shown(second).width);
             Assert.Equal(requests, server.Log.Count);
 
-            // A GIF shows its first frame; a missing image reports failure.
+            // A GIF shows its first frame, also read back from the disk cache; a missing or undecodable image reports failure.
             Assert.True(Load(view, gif, false));
             Assert.Equal(1, Shown(view).width);
+            Assert.True(Load(view, gif, false));
+            Assert.True(Shown(view).width == 1 && Shown(view).height == 1);
             Assert.False(Load(view, server.Url + "missing.png", false));
             Assert.True(view.LoadFailed);
+            Assert.False(Load(view, server.Put("junk.gif", Encoding.ASCII.GetBytes("GIF89a, then no image at all")), false));
         }
 
         static PkgVerConfig Config(int flag, string crc = "0", int size = 0) => new PkgVerConfig
@@ -269,17 +272,23 @@ namespace Tests
             strGameClientVersion = "1.2.0", iUpdateFlag = flag, strPkgUpdateInfo = "更好玩了", strClientPkgCRC = crc, iClientPkgSize = size, sIPList = "mirror-a| |mirror-b|"
         };
 
-        [Fact]
-        public void PackageUpdateAsksThenChecksTheCachedPackageAndInstallsIt()
+        /// <summary>A package: a zip archive holding one entry of that content.</summary>
+        static byte[] Zip(byte[] content)
         {
-            Boot();
             var ms = new MemoryStream();
             using (var zs = new ZipOutputStream(ms) { IsStreamOwner = false })
             {
                 zs.PutNextEntry(new ZipEntry("classes.dex"));
-                zs.Write(Bytes(4000));
+                zs.Write(content);
             }
-            byte[] apk = ms.ToArray();
+            return ms.ToArray();
+        }
+
+        [Fact]
+        public void PackageUpdateAsksThenChecksTheCachedPackageAndInstallsIt()
+        {
+            Boot();
+            byte[] apk = Zip(Bytes(4000));
             string crc = Crc(apk).ToString("X8");
             // The downloaded package carries a channel comment; its CRC leaves the comment out.
             Directory.CreateDirectory(Storage("PkgUpgradeCache"));
@@ -342,26 +351,60 @@ namespace Tests
             return ms.ToArray();
         }
 
+        /// <summary>A BSDIFF40 patch from old to a longer expected: one control triple, the diff over old's length, the rest extra bytes.</summary>
+        static byte[] Patch(byte[] old, byte[] expected)
+        {
+            int same = old.Length, more = expected.Length - old.Length;
+            var control = BZip(s => { Offtin(s, same); Offtin(s, more); Offtin(s, 0); });
+            var diff = BZip(s => { for (int i = 0; i < same; i++) s.WriteByte((byte)(expected[i] - old[i])); });
+            var extra = BZip(s => s.Write(expected, same, more));
+            var patch = new MemoryStream();
+            patch.Write(Encoding.ASCII.GetBytes("BSDIFF40"));
+            Offtin(patch, control.Length); Offtin(patch, diff.Length); Offtin(patch, expected.Length);
+            patch.Write(control); patch.Write(diff); patch.Write(extra);
+            return patch.ToArray();
+        }
+
         [Fact]
         public void PatchAppliedToAKnownFileGivesTheExpectedBytes()
         {
             TestBoot.FreshData();
             var old = Encoding.ASCII.GetBytes("Hello old world, version 1!");
             var expected = Encoding.ASCII.GetBytes("Hello new world, version 2! Extra tail.");
-            // One control triple: add 27 diff bytes to old[0..27), copy 12 extra bytes, seek 0.
-            var control = BZip(s => { Offtin(s, 27); Offtin(s, 12); Offtin(s, 0); });
-            var diff = BZip(s => { for (int i = 0; i < 27; i++) s.WriteByte((byte)(expected[i] - old[i])); });
-            var extra = BZip(s => s.Write(expected, 27, 12));
-            using (var fs = File.Create(Storage("p.patch")))
-            {
-                fs.Write(Encoding.ASCII.GetBytes("BSDIFF40"));
-                Offtin(fs, control.Length); Offtin(fs, diff.Length); Offtin(fs, expected.Length);
-                fs.Write(control); fs.Write(diff); fs.Write(extra);
-            }
+            File.WriteAllBytes(Storage("p.patch"), Patch(old, expected));
             File.WriteAllBytes(Storage("old"), old);
             BsPatch.Patch(new[] { Storage("old"), Storage("new"), Storage("p.patch") });
             Assert.Equal(expected, File.ReadAllBytes(Storage("new")));
             Assert.Equal(expected.Length, BinaryPatchUtility.GetCompositeSize());
+        }
+
+        [Fact]
+        public void IncrementalUpdatePatchesTheInstalledChannelPackageIntoTheNewOne()
+        {
+            Boot();
+            using var server = new FileServer();
+            byte[] old = Zip(Bytes(4000)), fresh = Zip(Bytes(5000)), patch = Patch(old, fresh);
+            // The installed package carries its channel comment; the patch was made from it without one.
+            string installed = Storage("installed.apk");
+            using (var fs = File.Create(installed))
+            {
+                fs.Write(old);
+                BinaryPatchUtility.SetComment(fs, Encoding.ASCII.GetBytes("channel=7"));
+            }
+            var manager = new GamePackageUpdateManager();
+            typeof(PackageDownloader).GetField("LOCAL_PACKAGE_PATH", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(manager.Downloader, installed);
+            string crc = Crc(fresh).ToString("X8");
+            var config = Config(2, crc, fresh.Length);
+            config.stIncPkgInfo = new IncPkgInfo
+            {
+                strIncPkgURL = server.Put("inc.patch", patch), strIncPkgCRC = Crc(patch).ToString("X8"), iIncPkgSize = patch.Length, strLastPkgCRC = Crc(old).ToString("X8")
+            };
+            manager.ParsePackageUpdate(config);
+            Until(() => TestBoot.Find("confirm") != null);
+            Engine.Tap(TestBoot.Find("confirm"));
+            Until(() => manager.Downloader.State == PackageDownloader.STATE.SETUP);
+            Assert.Equal(fresh, File.ReadAllBytes(Storage("PkgUpgradeCache/" + crc + ".apk")));
         }
     }
 }

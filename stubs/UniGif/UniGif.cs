@@ -15,17 +15,17 @@ public static class UniGif
     /// <summary>
     /// Decodes the first frame (the canvas as a viewer shows it) into a texture, rows bottom-up as Unity
     /// keeps them. loopCount is the stored NETSCAPE2.0 count (0: forever), -1 without one.
-    /// Returns null when the bytes are not a decodable GIF.
+    /// Returns an empty list when the bytes are not a decodable GIF.
     /// </summary>
     public static List<GifTexture> GetTextureList(byte[] bytes, out int width, out int height, out int loopCount,
         FilterMode filterMode = FilterMode.Bilinear, TextureWrapMode wrapMode = TextureWrapMode.Clamp, bool debugLog = false)
     {
         width = height = 0;
         loopCount = -1;
-        if (bytes == null || !GifDecoder.TryReadInfo(bytes, out var info)) { if (debugLog) Debug.Log("UniGif: not a GIF"); return null; }
+        if (bytes == null || !GifDecoder.TryReadInfo(bytes, out var info)) { if (debugLog) Debug.Log("UniGif: not a GIF"); return new List<GifTexture>(); }
         byte[] rgba;
         try { rgba = GifDecoder.Decode(bytes).Rgba; }
-        catch (System.IO.InvalidDataException e) { if (debugLog) Debug.Log("UniGif: " + e.Message); return null; }
+        catch (System.IO.InvalidDataException e) { if (debugLog) Debug.Log("UniGif: " + e.Message); return new List<GifTexture>(); }
 
         width = info.Width;
         height = info.Height;

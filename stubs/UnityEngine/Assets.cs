@@ -37,7 +37,35 @@ namespace UnityEngine
             return false;
         }
         static int BE(byte[] d, int o) => (d[o] << 24) | (d[o + 1] << 16) | (d[o + 2] << 8) | d[o + 3];
-        public byte[] EncodeToPNG() => new byte[0];
+        /// <summary>A PNG of the texture's width and height; its pixels are blank (transparent), as all art is here.</summary>
+        public byte[] EncodeToPNG()
+        {
+            var png = new System.IO.MemoryStream();
+            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
+            var header = new byte[13];
+            BE(header, 0, width); BE(header, 4, height);
+            header[8] = 8; header[9] = 6;   // 8 bits a channel, RGBA
+            Chunk(png, "IHDR", header);
+            var rows = new System.IO.MemoryStream();
+            using (var z = new System.IO.Compression.ZLibStream(rows, System.IO.Compression.CompressionLevel.Optimal, true))
+                z.Write(new byte[height * (1 + 4 * width)]);   // each row: filter byte 0, then its pixels
+            Chunk(png, "IDAT", rows.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+        static void BE(byte[] d, int o, int v) { d[o] = (byte)(v >> 24); d[o + 1] = (byte)(v >> 16); d[o + 2] = (byte)(v >> 8); d[o + 3] = (byte)v; }
+        static void Chunk(System.IO.Stream png, string type, byte[] data)
+        {
+            var body = new byte[4 + data.Length];
+            System.Text.Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
+            data.CopyTo(body, 4);
+            var crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
+            crc.Update(body);
+            var word = new byte[4];
+            BE(word, 0, data.Length); png.Write(word);
+            png.Write(body);
+            BE(word, 0, (int)crc.Value); png.Write(word);
+        }
     }
     public class RenderTexture : Texture
     {

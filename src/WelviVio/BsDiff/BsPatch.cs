@@ -7,7 +7,8 @@ namespace WelviVio.BsDiff
 {
 	/// <summary>
 	/// Managed bspatch for when the native library is absent: applies a BSDIFF40 patch (header,
-	/// then bzip2 control, diff and extra blocks) to an old file and writes the new one.
+	/// then bzip2 control, diff and extra blocks) to an old file without its zip comment and
+	/// writes the new one.
 	/// </summary>
 	public static class BsPatch
 	{
@@ -39,7 +40,14 @@ namespace WelviVio.BsDiff
 				throw new InvalidDataException("Corrupt patch: bad header");
 			}
 
-			byte[] oldData = File.ReadAllBytes(oldFile);
+			// As the native composite with stripComment: the old package is patched as if its zip
+			// comment (the channel id) were empty.
+			MemoryStream old = new MemoryStream(File.ReadAllBytes(oldFile));
+			if (BinaryPatchUtility.GetComment(old) != null)
+			{
+				BinaryPatchUtility.SetComment(old, null);
+			}
+			byte[] oldData = old.ToArray();
 			BinaryPatchUtility.SetCompositeSize(0);
 			using (Stream control = OpenBlock(patchFile, HEADER_SIZE))
 			using (Stream diff = OpenBlock(patchFile, HEADER_SIZE + controlLength))
