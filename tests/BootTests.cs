@@ -83,6 +83,29 @@ namespace Tests
         }
 
         [Fact]
+        public void AssetContainerAndExternalPrefabLoadANamedAssetOnce()
+        {
+            TestBoot.FreshBoot();
+            Engine.Run(0.5f);
+            var holder = new GameObject("holder");
+            var container = holder.AddComponent<AssetContainer>();
+            var entry = new AssetItem { assetPathName = "prefab/ui/widget_tab|widget_tab" };
+            typeof(AssetContainer).GetField("assetBundleList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(container, new System.Collections.Generic.List<AssetItem> { entry, entry });
+            GameObject loaded = null;
+            Assert.NotNull(container.LoadAssetByAssetName("widget_tab", (go, n) => loaded = go as GameObject, typeof(GameObject)));
+
+            // Read twice before the load arrives: one instance.
+            var external = holder.AddComponent<ExternalPrefab>();
+            external.AssetPathName = "prefab/ui/widget_tab|widget_tab";
+            Assert.Null(external.instance);
+            Assert.Null(external.instance);
+            Engine.Run(0.2f);
+            Assert.Equal("widget_tab", loaded.name);
+            Assert.Equal(1, holder.transform.childCount);
+        }
+
+        [Fact]
         public void ServerConfigTextFromGameConfigUrlIsParsed()
         {
             TestBoot.FreshData("levelCost|7|9,rateReward|true|30\n");

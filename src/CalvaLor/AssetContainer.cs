@@ -133,8 +133,7 @@ namespace CalvaLor
             }
             else
             {
-                // The loop does not stop at the first match; a second entry with the same name
-                // throws in AssetDic.Add.
+                // The first entry with the name is used and cached.
                 foreach (var a in AssetBundleList)
                 {
                     string[] array = a.assetPathName.Split('|');
@@ -145,6 +144,7 @@ namespace CalvaLor
                         {
                             item = a;
                             AssetDic.Add(assetName, a);
+                            break;
                         }
                     }
                 }

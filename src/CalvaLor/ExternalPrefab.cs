@@ -71,6 +71,11 @@ namespace CalvaLor
 		[SerializeField] private GameObject _instance = null;
 
 		/// <summary>
+		/// Set while an asset-bundle load is pending, so a second read does not start another one.
+		/// </summary>
+		private bool _loading;
+
+		/// <summary>
 		/// Gets the instance.
 		/// </summary>
 		public GameObject instance
@@ -97,9 +102,8 @@ namespace CalvaLor
 		{
 			if (loadPriority > 0) {
 				
-				// Larger loadPriority values are meant to load later. The value is not passed on
-				// here; the task always gets 100.
-				SystemManager.getInstance ().PostExpensiveTask (this, "LoadExternal", CheckInstance, 100);
+				// Larger loadPriority values load later; the task queue runs higher priorities first.
+				SystemManager.getInstance ().PostExpensiveTask (this, "LoadExternal", CheckInstance, 100 - loadPriority);
 			}
 		}
 		/// <summary>
@@ -216,7 +220,7 @@ namespace CalvaLor
 			{
 				InitInstance(Instantiate(prefab) as GameObject);
 			}
-			else if( string.IsNullOrEmpty( AssetPathName ) == false )
+			else if( !_loading && string.IsNullOrEmpty( AssetPathName ) == false )
 			{
 				// The path must split into exactly two parts, for example "ui|ItemCell". Any other
 				// shape only logs a warning.
@@ -226,8 +230,10 @@ namespace CalvaLor
 					string 	bundleLabel = pathName[0];
 					string 	resName	= pathName[1];
 					// The callback may run later, so _instance stays null until it fires.
+					_loading = true;
 					ResourceUtil.LoadAssetToReleaseList<GameObject>(bundleLabel,resName,(go,s)=>
 					{
+						_loading = false;
 						if(go)
 						{
 							InitInstance(Instantiate(go) as GameObject);
