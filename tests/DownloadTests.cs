@@ -33,6 +33,7 @@ namespace Tests
             public readonly string Url;
             public readonly ConcurrentQueue<string> Log = new ConcurrentQueue<string>();
             public Func<string, int> Fail = range => 0;
+            public bool IgnoreRange;   // answer every request with the whole file, status 200
 
             public FileServer()
             {
@@ -56,7 +57,7 @@ namespace Tests
                     int status = Fail(range);
                     if (status != 0 || !_files.TryGetValue(name, out var data)) { c.Response.StatusCode = status != 0 ? status : 404; c.Response.Close(); return; }
                     int from = 0, to = data.Length - 1;
-                    var m = Regex.Match(range, @"bytes=(\d+)-(\d*)");
+                    var m = Regex.Match(IgnoreRange ? "" : range, @"bytes=(\d+)-(\d*)");
                     if (m.Success)
                     {
                         from = int.Parse(m.Groups[1].Value);
@@ -93,12 +94,12 @@ namespace Tests
         static uint Crc(byte[] b) { var c = new Crc32(); c.Update(b); return (uint)c.Value; }
         static string Storage(string name) => Path.Combine(Application.persistentDataPath, name);
 
-        /// <summary>Starts a download of unknown size into storage dl/file.bin; the end callback fills the list returned.</summary>
-        static List<string> Download(string url, int threads, uint crc, List<int> progressThreads = null)
+        /// <summary>Starts a download of unknown size into storage dl/file.bin (or dest); the end callback fills the list returned.</summary>
+        static List<string> Download(string url, int threads, uint crc, List<int> progressThreads = null, string dest = "dl/file.bin")
         {
             var ends = new List<string>();
             Directory.CreateDirectory(Storage("dl"));
-            new HttpDownloadService().startDownloadService(url, Storage("dl/file.bin"), 0, threads, null,
+            new HttpDownloadService().startDownloadService(url, Storage(dest), 0, threads, null,
                 (done, total, speed) => progressThreads?.Add(Thread.CurrentThread.ManagedThreadId),
                 (done, total, des) => { lock (ends) ends.Add(done + "/" + total); }, null, 0.01f, crc);
             return ends;
@@ -179,6 +180,57 @@ namespace Tests
         }
 
         [Fact]
+        public void DownloadCreatesMissingFolders_AndAFailedRenameAsksToRetry()
+        {
+            Boot();
+            var data = Bytes(100 * 1024);
+            using var server = new FileServer();
+            string url = server.Put("file.bin", data);
+            var ends = Download(url, 1, Crc(data), dest: "new/sub/file.bin");
+            Until(() => ends.Count > 0 || TestBoot.Find("confirm") != null);
+            Assert.Equal(data, File.ReadAllBytes(Storage("new/sub/file.bin")));
+
+            // The destination is taken by a folder, so the finished file cannot be moved there.
+            Directory.CreateDirectory(Storage("dl/file.bin/x"));
+            ends = Download(url, 1, Crc(data));
+            Until(() => ends.Count > 0 || TestBoot.Find("confirm") != null);
+            Assert.Empty(ends);
+            Assert.Contains("很遗憾下载出现了异常，请重新尝试！", Engine.ScreenText());
+        }
+
+        [Fact]
+        public void AServerIgnoringRangesFailsTheLaterChunksInsteadOfWritingTheFileStart()
+        {
+            Boot();
+            var data = Bytes(1300 * 1024);
+            using var server = new FileServer { IgnoreRange = true };
+            var ends = Download(server.Put("file.bin", data), 1, 0);
+            Until(() => ends.Count > 0 || TestBoot.Find("confirm") != null);
+            Assert.Empty(ends);
+            Assert.Contains("网络连接异常，请检查网络后重试！", Engine.ScreenText());
+        }
+
+        [Fact]
+        public void LogFileStartsAnotherAfter5Mb_AndZipsWhileOpen()
+        {
+            TestBoot.FreshData();
+            Diagnostic.logFileName = Storage("logs/");
+            Diagnostic.CloseAndResetLogFile();
+            Diagnostic.LuaLog("first");
+            Thread.Sleep(1100);   // the next file is named by the second
+            var line = new string('x', 60000);
+            for (int i = 0; i < 100; i++) Diagnostic.LuaLog(line);
+            var logs = Directory.GetFiles(Storage("logs"), "*", SearchOption.AllDirectories);
+            Assert.Equal(2, logs.Length);
+            Assert.All(logs, f => Assert.True(new FileInfo(f).Length <= 5 * 1024 * 1024 + 70000));
+
+            var zip = new MemoryStream();
+            Diagnostic.LogFilesToZipStream(1, 10, zip);
+            using var read = new ZipFile(new MemoryStream(zip.ToArray()));
+            Assert.Equal(2, read.Count);
+        }
+
+        [Fact]
         public void FileToolsChecksumUnzipAndDeleteByList()
         {
             Boot();
@@ -200,6 +252,9 @@ namespace Tests
             Assert.Equal("bee", File.ReadAllText(Path.Combine(outDir, "x/b.txt")));
             Assert.Equal("sea!", File.ReadAllText(Path.Combine(outDir, "c.txt")));
             Assert.False(File.Exists(Path.Combine(dir, "evil.txt")));
+            FileUtils.ExtractZipFileInThread(text, outDir, null, code => result = code);   // not an archive
+            Until(() => result == -1);
+            Assert.True(DownloadCacheInfo.SavaNewPath("test_cache_path", "cache", null));
 
             File.WriteAllText(Path.Combine(dir, "remove.txt"), "x/b.txt\n../a.txt\n");
             FileUtils.removeFileList(Path.Combine(dir, "remove.txt"), outDir);

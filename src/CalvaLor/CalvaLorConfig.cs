@@ -160,7 +160,7 @@ namespace CalvaLor
                 {
                     Diagnostic.Error("创建目录失败：{0}", path);
                     Diagnostic.Error(ex);
-                    path = Application.temporaryCachePath;//使用缓存目录
+                    path = Application.temporaryCachePath + "/";//使用缓存目录
                 }
             }
             return path;
@@ -358,6 +358,7 @@ namespace CalvaLor
                 {
                     cacheInfo.cachePath = newPath;
                 }
+                flag = true;
             }
             catch (Exception ex)
             {

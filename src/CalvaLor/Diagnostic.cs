@@ -169,9 +169,8 @@ namespace CalvaLor
                     return; //to large
                 }
                 
-                // Time is the tick count since setup_time cast to int, so it wraps after about 214
-                // seconds (2^31 ticks of 100 ns).
-                LogMsg msg = new LogMsg(cmd,(int)(DateTime.Now.Ticks - setup_time.Ticks), bytes);
+                // Time is in milliseconds since setup_time, so an int holds about 24 days.
+                LogMsg msg = new LogMsg(cmd,(int)(DateTime.Now - setup_time).TotalMilliseconds, bytes);
                 // A single record larger than the whole budget is dropped rather than clearing the
                 // queue.
                 if (msg.size > _limit)
@@ -238,8 +237,6 @@ namespace CalvaLor
 
         // Logs text as either a normal message.
         [System.Diagnostics.Conditional("DEBUG_LEVEL_LOG")]
-        [System.Diagnostics.Conditional("DEBUG_LEVEL_WARN")]
-        [System.Diagnostics.Conditional("DEBUG_LEVEL_ERROR")]
         public static void Log(object format, params object[] paramList)
         {
             string logstring = convertToString(format, paramList);
@@ -307,8 +304,8 @@ namespace CalvaLor
         }
 
         // Logs text as either a normal message.
+        [System.Diagnostics.Conditional("DEBUG_LEVEL_LOG")]
         [System.Diagnostics.Conditional("DEBUG_LEVEL_WARN")]
-        [System.Diagnostics.Conditional("DEBUG_LEVEL_ERROR")]
         public static void Warn(object format, params object[] paramList)
         {
             string logstring = convertToString(format, paramList);
@@ -319,6 +316,8 @@ namespace CalvaLor
         }
 
         // Logs text as either a normal message.
+        [System.Diagnostics.Conditional("DEBUG_LEVEL_LOG")]
+        [System.Diagnostics.Conditional("DEBUG_LEVEL_WARN")]
         [System.Diagnostics.Conditional("DEBUG_LEVEL_ERROR")]
         public static void Error(object format, params object[] paramList)
         {
@@ -330,6 +329,8 @@ namespace CalvaLor
         }
 
         // Logs text as either a normal message.
+        [System.Diagnostics.Conditional("DEBUG_LEVEL_LOG")]
+        [System.Diagnostics.Conditional("DEBUG_LEVEL_WARN")]
         [System.Diagnostics.Conditional("DEBUG_LEVEL_ERROR")]
         public static void Fatal(object format, params object[] paramList)
         {
@@ -377,8 +378,8 @@ namespace CalvaLor
             }
         }
 
+        [System.Diagnostics.Conditional("DEBUG_LEVEL_LOG")]
         [System.Diagnostics.Conditional("DEBUG_LEVEL_WARN")]
-        [System.Diagnostics.Conditional("DEBUG_LEVEL_ERROR")]
         public static void SaveMsg(int msgID, byte[] logBytes, bool send)
         {
             if (SystemManager.getInstance() != null && SystemManager.getInstance().IsInMainThead())
@@ -534,7 +535,7 @@ namespace CalvaLor
                         {
                             _fileStream = File.Open(logPath, FileMode.Create, FileAccess.Write);
                         }
-                        if (_fileStream == null)
+                        if (_fileStream == null || _fileStream.Length > 5 * 1024 * 1024)
                         {
                             FileMode fileMode = FileMode.Append;
                             FileInfo fileInfo = new FileInfo(logPath);
@@ -691,6 +692,8 @@ namespace CalvaLor
         /// </summary>
         public static void LogFilesToZipStream(int day, int count, Stream stream)
         {
+            // The current log is closed so it can be read; the next write opens it again.
+            CloseLogFile();
             List<System.IO.FileInfo> files = SearchNewestLogFilePath(day, 300);
             Debug.Log("LogFilesToZipStream scan file:"+files.Count);
             int iFileToZipCont = Math.Min(count, files.Count);

@@ -262,8 +262,14 @@ namespace CalvaLor
             }
 
             FileStream fs = stream;
-            fs.Write(bytes, 0, bytes.Length);
-            fs.Close();
+            try
+            {
+                fs.Write(bytes, 0, bytes.Length);
+            }
+            finally
+            {
+                fs.Close();
+            }
             fs = null;
 
             return true;
@@ -281,12 +287,22 @@ namespace CalvaLor
             var t = new ProxyThread();
             t.runAction = () =>
             {
-                ExtractZipFile(archiveFilenameIn, outFolder, password);
+                // 0 reports success, -1 a failed extraction.
+                int result = 0;
+                try
+                {
+                    ExtractZipFile(archiveFilenameIn, outFolder, password);
+                }
+                catch (Exception e)
+                {
+                    Diagnostic.Error("ExtractZipFile:" + e.ToString());
+                    result = -1;
+                }
                 SystemManager.getInstance().AddTaskInMainThread(() =>
                 {
                     if (callback != null)
                     {
-                        callback(0);
+                        callback(result);
                     }
                 });
             };

@@ -321,12 +321,12 @@ namespace CalvaLor
 		
 		/// <summary>
 		/// Creates every directory named before a separator; the last segment is treated as a file
-		/// name and not created. A separator at index 0 stops the loop, and a path that mixes '/'
-		/// and '\' is split on '/' first.
+		/// name and not created. A separator at index 0 (an absolute path) is skipped, and a path
+		/// that mixes '/' and '\' is split on '/' first.
 		/// </summary>
 		public static void CreateAllParentDirs(string path)
 		{
-			int i = 0;
+			int i = 1;
 			if (path != null && path.Length > 0)
 			{
 				while (true)
@@ -636,6 +636,8 @@ namespace CalvaLor
 				catch (Exception e)
 				{
 					Diagnostic.Error("[ERROR]MoveTo:" + destPath + " at:" + e.ToString());
+					askRetryDownload("很遗憾下载出现了异常，请重新尝试！");
+					return;
 				}
 			}
 

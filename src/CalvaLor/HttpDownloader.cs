@@ -185,7 +185,9 @@ namespace CalvaLor
 				
                 HttpWebResponse response;
 				responseStream = getNetStream(fileURL, offset, flagment.mEndRange, out response, listener);
-				if (responseStream == null)
+				// A server that ignores the Range header answers 200 with the file from its start,
+				// which must not be written at a non-zero offset.
+				if (responseStream == null || (offset > 0 && response.StatusCode != HttpStatusCode.PartialContent))
 				{
 					Diagnostic.Log("[ThreadID:" + System.Threading.Thread.CurrentThread.ManagedThreadId + "]" + " [Flagment]Index:" + flagment.mFlagmentIndex + " 打开网络连接异常");
 					return false;
@@ -272,14 +274,14 @@ namespace CalvaLor
 
             // A ContentLength of -1 (unknown) stays negative here, and the caller treats any size
             // of zero or less as a failure.
-            int ContentLength = (int)response.ContentLength;
+            long ContentLength = response.ContentLength;
 
             //get total size
             string rangeSize = response.GetResponseHeader("Content-Range");
-            int rangeTotalSize = getTotalSizeInRange(rangeSize);
+            long rangeTotalSize = getTotalSizeInRange(rangeSize);
             Diagnostic.Log("ContentLength:" + ContentLength + " RangeSize:" + rangeTotalSize);
 
-            int totalsize = 0;
+            long totalsize = 0;
             if (rangeTotalSize > 0)
             {
                 totalsize = rangeTotalSize;
@@ -292,14 +294,15 @@ namespace CalvaLor
 			
 			responseStream.Close();
 			
-			return totalsize;
+			// The download works in int offsets; a larger file is reported as an unknown size.
+			return totalsize > int.MaxValue ? 0 : (int)totalsize;
 		}
 		
 		/// <summary>
 		/// Parses the total after the last '/', e.g. "bytes 0-99/5000" gives 5000; returns -1 when
 		/// the header is missing or the value is not an integer, such as "*".
 		/// </summary>
-		private static int getTotalSizeInRange(string rangeStr)
+		private static long getTotalSizeInRange(string rangeStr)
 		{
 			if (rangeStr != null && rangeStr.Length > 0) {
 				
@@ -309,7 +312,7 @@ namespace CalvaLor
 					if (i > 0)
 					{
 						string newStr = rangeStr.Substring(i+1);
-						int totalsize = int.Parse(newStr);
+						long totalsize = long.Parse(newStr);
 						return totalsize;
 					}
 				}catch (System.Exception e)

@@ -52,9 +52,9 @@ public class ImageDownloader
 			AddToPendingTask(url, callback);
 			//如果其他下载器中已经有缓存将此图片执行回调
 			ImageDownloader memDLoader = CheckInMemory(url);
-			if (memDLoader != null)
+			if (memDLoader != null && callback != null)
 			{
-				DoCallback(url,memDLoader._WWWCaches[url]);
+				callback(url,memDLoader._WWWCaches[url]);
 			}
 			return;
 		}
@@ -227,6 +227,8 @@ public class ImageDownloader
 			wwwObj = null;
 			UnLoad(url);
 		}
+		if (www != null)
+			www.Dispose();
 	}
 
 	UnityEngine.Object GetWWWObject(WWW www)
@@ -366,6 +368,8 @@ public class ImageDownloader
 			www = null;
 			UnLoad(url);
 		}
+		if (www != null)
+			www.Dispose();
 	}
 
 	public void UnLoad(string url)
