@@ -30,6 +30,15 @@ namespace Tests
         public override void Begin(params object[] parameters) => Given = parameters;
     }
 
+    /// <summary>A caller's cell for InfiniteList: keeps the index and data it was last given.</summary>
+    public class InfiniteCell : MonoBehaviour, InfiniteList.IInfiniteListItem
+    {
+        public int Index;
+        public object Data;
+        public void UpdateItem(int index, GameObject go, object data, ScrollRect scrollRect = null) { Index = index; Data = data; }
+        public void RefreshItemUI() { }
+    }
+
     public class WidgetTests
     {
         static BaseStage MainScreen()
@@ -81,6 +90,129 @@ namespace Tests
 
             list.GoTail();
             Assert.Equal(new[] { 96, 97, 98, 99 }, Shown());
+        }
+
+        [Fact]
+        public void UnlimitedListKeepsItsOnlyRowWhenOneFrameScrollsItOutOfView()
+        {
+            MainScreen();
+            var view = Show("widget_list");
+            var list = view.GetComponent<UnlimitedList>();
+            Assert.True(list.Init(Child(view, "item"), 10, data => 300));   // rows taller than the 200 view
+            list.SetItemDataList(Enumerable.Range(0, 5).ToList());
+            int[] Shown() => list.ContentGo.GetComponentsInChildren<UnlimitedItem>().Select(i => i.Index).OrderBy(i => i).ToArray();
+            Assert.Equal(new[] { 0 }, Shown());
+
+            list.ContentPositon = 320;   // row 0 leaves the view, row 1 fills it
+            list.Update();
+            Assert.Contains(1, Shown());
+
+            list.SetScrollPosition(310);
+            Assert.Equal(new[] { 1 }, Shown());
+            list.ContentPositon = 0;     // back: row 1 leaves, row 0 returns
+            list.Update();
+            Assert.Contains(0, Shown());
+        }
+
+        /// <summary>An InfiniteList built as a scene holds it: cells 100x50, a buffer of two lines, cells of InfiniteCell.</summary>
+        static InfiniteList Infinite(bool horizontal, Vector2 viewSize, Vector2 page, Vector2 spacing)
+        {
+            var go = new GameObject("infinite", typeof(RectTransform), typeof(Image), typeof(ScrollRect));
+            var viewport = new GameObject("Viewport", typeof(RectTransform));
+            var content = new GameObject("Content", typeof(RectTransform));
+            viewport.transform.SetParent(go.transform, false);
+            content.transform.SetParent(viewport.transform, false);
+            ((RectTransform)go.transform).sizeDelta = ((RectTransform)viewport.transform).sizeDelta = viewSize;
+            var scroll = go.GetComponent<ScrollRect>();
+            scroll.content = (RectTransform)content.transform;
+            scroll.viewport = (RectTransform)viewport.transform;
+            scroll.horizontal = horizontal;
+            scroll.vertical = !horizontal;
+            var list = go.AddComponent<InfiniteList>();
+            list.m_Cell = new GameObject("cell", typeof(RectTransform)).GetComponent<RectTransform>();
+            list.m_Cell.sizeDelta = new Vector2(100, 50);
+            list.m_Page = page;
+            list.m_BufferNo = 2;
+            list.m_ItemSpacing = spacing;
+            list.itemType = typeof(InfiniteCell);
+            return list;
+        }
+
+        static InfiniteCell[] ShownCells(InfiniteList list) => list.ContentGo.GetComponentsInChildren<InfiniteCell>();
+
+        [Fact]
+        public void InfiniteListReachesItsLastRowsRefillsAfterADeleteAndReportsTheEndOfAShortList()
+        {
+            MainScreen();
+            // Two columns, four rows a page, rows 50 high with a gap of 50: a step of 100.
+            var list = Infinite(false, new Vector2(200, 400), new Vector2(4, 2), new Vector2(0, 50));
+            var data = Enumerable.Range(0, 40).ToList();
+            list.Data(data);
+            var content = (RectTransform)list.ContentGo.transform;
+            content.anchoredPosition = new Vector2(0, content.sizeDelta.y - 400);   // the end
+            Engine.Step();
+            Assert.Contains(ShownCells(list), c => c.Index == 39);
+
+            data.RemoveAt(30);   // first cell of the second row shown
+            list.DelListItem(list.InstantiateItems[2]);
+            Assert.Equal(31, list.InstantiateItems[2].GetComponent<InfiniteCell>().Data);
+
+            int ends = 0;
+            list.MoveToEndCB += () => ends++;
+            list.Data(new List<int> { 0, 1, 2 });
+            var center = Engine.ScreenPointOf(list.gameObject);
+            Engine.Drag(center, center + new Vector2(0, 30));
+            Engine.Step();
+            Assert.Equal(1, ends);
+        }
+
+        [Fact]
+        public void HorizontalInfiniteListKeepsRowsAlignedAndReportsItsEndOnlyThere()
+        {
+            MainScreen();
+            // Two rows, three columns a page, 20 below the top.
+            var list = Infinite(true, new Vector2(300, 120), new Vector2(2, 3), Vector2.zero);
+            list.paddingTop = 20;
+            int ends = 0;
+            list.MoveToEndCB += () => ends++;
+            list.Data(Enumerable.Range(0, 40).ToList());
+            var content = (RectTransform)list.ContentGo.transform;
+            content.anchoredPosition = new Vector2(-300, 0);   // the first column is recycled
+            Engine.Step();
+            Assert.All(ShownCells(list), c => Assert.Equal(-20 - 25 - (c.Index % 2) * 50, ((RectTransform)c.transform).anchoredPosition.y));
+
+            content.anchoredPosition = new Vector2(-(content.sizeDelta.x - 300), 0);   // the end
+            Engine.Step();
+            var center = Engine.ScreenPointOf(list.gameObject);
+            Engine.Drag(center, center - new Vector2(30, 0));
+            Engine.Step();
+            Assert.Equal(1, ends);
+
+            list.Data(Enumerable.Range(0, 40).ToList());   // back at the start
+            Engine.Drag(center, center - new Vector2(30, 0));
+            Engine.Step();
+            Assert.Equal(1, ends);
+        }
+
+        [Fact]
+        public void ListScrollsToTheRowOfAnItemInAGridOfColumns()
+        {
+            MainScreen();
+            var go = new GameObject("grid", typeof(RectTransform), typeof(ScrollRect), typeof(GameObjectList));
+            var viewport = new GameObject("Viewport", typeof(RectTransform));
+            var content = new GameObject("Content", typeof(RectTransform), typeof(GridLayoutGroup));
+            viewport.transform.SetParent(go.transform, false);
+            content.transform.SetParent(viewport.transform, false);
+            ((RectTransform)viewport.transform).sizeDelta = new Vector2(330, 200);
+            ((RectTransform)content.transform).sizeDelta = new Vector2(330, 0);
+            content.GetComponent<GridLayoutGroup>().spacing = new Vector2(10, 10);   // cells 100: three columns
+            go.GetComponent<ScrollRect>().viewport = (RectTransform)viewport.transform;
+            go.GetComponent<GameObjectList>().GameObjectLst.Add(content);
+            var list = go.AddComponent<List>();
+            list.SetList(Enumerable.Range(0, 12).Select(i => new GameObject("cell " + i, typeof(RectTransform))).ToList());
+
+            list.ScrollItemToViewPort(4);   // second row
+            Assert.Equal(110, content.transform.localPosition.y, 3);
         }
 
         [Fact]

@@ -285,7 +285,7 @@ namespace CalvaLor.Item
 			item.anchoredPosition = direction == Direction.Horizontal ? 
 				new Vector2 (
 					(Mathf.Floor (index / InstantiateSize.x) ) * (CellRect.x + m_ItemSpacing.x) + CellRect.x / 2,
-					-((index % InstantiateSize.x) ) * (CellRect.y + m_ItemSpacing.y) - CellRect.y / 2)
+					-((index % InstantiateSize.x) ) * (CellRect.y + m_ItemSpacing.y) - paddingTop - CellRect.y / 2)
 				: new Vector2(
 					(index % InstantiateSize.y) * (CellRect.x + m_ItemSpacing.x) + CellRect.x / 2,
 					-(Mathf.Floor (index / InstantiateSize.y)) * (CellRect.y + m_ItemSpacing.y) - paddingTop - CellRect.y / 2);
@@ -364,9 +364,9 @@ namespace CalvaLor.Item
 					num = rect.x - m_Page.x;
 					space = m_ItemSpacing.y;
 				}
-				// Total scroll range in cells, for example 10 rows with a 5-row page give 5 *
-				// CellScale. Spacing is not included.
-				return num * CellScale;
+				// Total scroll range in cell steps, for example 10 rows with a 5-row page give 5 *
+				// (CellScale + spacing).
+				return num * (CellScale + space);
 			}
 		}
 
@@ -395,7 +395,7 @@ namespace CalvaLor.Item
 			{
 				if(m_PrevPos <= -MaxPrevPos)
 				{
-					return;
+					break;
 				}
 				//移动size单位，超过此值，则移动cell项目
 				m_PrevPos -= (CellScale + spaceBetweenEachCell);
@@ -416,14 +416,14 @@ namespace CalvaLor.Item
 				// Stops at the top. The rounding absorbs float drift from the repeated additions.
 				if(Mathf.RoundToInt(m_PrevPos) >= 0)
 				{
-					return;
+					break;
 				}
 				m_PrevPos += CellScale + spaceBetweenEachCell;
 
 				m_CurrentIndex--;
 				if(m_CurrentIndex < 0)
 				{
-					return;
+					break;
 				}
 
 				// Scrolling back moves the trailing line to the front and refills it with the
@@ -513,7 +513,7 @@ namespace CalvaLor.Item
 			deleteIndex = i;
 			for(; i < m_InstantiateItems.Count; i++)
 			{
-				UpdateItem(i + m_CurrentIndex,m_InstantiateItems [i].gameObject);
+				UpdateItem(i + m_CurrentIndex * PageScale,m_InstantiateItems [i].gameObject);
 			}
 
 			SetBound(GetRectByNum (m_Datas.Count));
@@ -556,18 +556,19 @@ namespace CalvaLor.Item
 		{
 			float offset = 200;//设定默认高度
 			if (InstantiateItems.Count > 0)
-				offset = InstantiateItems [0].rect.height;
-			// Distance that can be scrolled before the content bottom reaches the viewport bottom.
-			// The check uses y only, so it applies to vertical lists.
-			float endPos = m_Rect.sizeDelta.y - m_ScrollRect.viewport.rect.height;
-			// Fires when the view has scrolled past the end by two thirds of a cell height.
-			if (m_Rect.anchoredPosition.y > endPos + offset / 3 * 2)
+				offset = direction == Direction.Horizontal ? InstantiateItems [0].rect.width : InstantiateItems [0].rect.height;
+			// Distance that can be scrolled before the content end reaches the viewport end, along
+			// the scroll direction; pos is how far the content has scrolled (-x or y).
+			float endPos = direction == Direction.Horizontal ? m_Rect.sizeDelta.x - m_ScrollRect.viewport.rect.width : m_Rect.sizeDelta.y - m_ScrollRect.viewport.rect.height;
+			float pos = -scale * DirectionPos;
+			// Fires when the view has scrolled past the end by two thirds of a cell.
+			if (pos > endPos + offset / 3 * 2)
 			{
 				if (MoveOverFlowCB != null)
 					MoveOverFlowCB ();
 				isDragEnd = false;
 			}
-			if (m_Rect.anchoredPosition.y > endPos - 100)
+			if (pos > endPos - 100)
 			{
 				if (MoveToEndCB != null)
 					MoveToEndCB ();

@@ -367,10 +367,13 @@ namespace CalvaLor.Item
             {
                 if (itemIndex > 0)
                 {
-                    // Offset to the top of the item: itemIndex full cells plus one spacing, e.g.
-                    // index 3, cell 100, spacing 10: 10+2*110+100=330. It uses one item per row,
-                    // ignores columns and padding, which is loaded but unused here.
-                    offSet = spacing.y + (itemIndex - 1) * (size.y + spacing.y) + size.y;
+                    // Offset to the top of the item's row: the rows above it in full cells plus
+                    // one spacing, with columns counted as GetRows does, e.g. index 3 of a
+                    // 1-column list, cell 100, spacing 10: 10+2*110+100=330. Padding is loaded but
+                    // unused here.
+                    int columns = Mathf.Max(1, Mathf.FloorToInt((_content.GetComponent<RectTransform>().rect.size.x - _content.GetComponent<GridLayoutGroup>().padding.horizontal + spacing.x + 0.001f) / (size.x + spacing.x)));
+                    int row = itemIndex / columns;
+                    offSet = spacing.y + (row - 1) * (size.y + spacing.y) + size.y;
                 }
 
                 //滚动列表到底，没有滚动条

@@ -366,8 +366,8 @@ namespace CalvaLor.Item
                 UnlimitedItem first_item = _showItemList[0];
                 float fitem1_position = (now_position + first_item.Position) * _directionFactor;
                 // Scrolling forward: the first row is dropped once it is fully before the view
-                // start.
-                if ((fitem1_position + _getItemSizeFun(first_item._baseItemData)) < 0)
+                // start, unless it is the only row left.
+                if (_showItemList.Count > 1 && (fitem1_position + _getItemSizeFun(first_item._baseItemData)) < 0)
                 {
                     first_item.Clear();
                     _itemObjPool.Recycle(first_item.gameObject);
@@ -398,11 +398,12 @@ namespace CalvaLor.Item
             else if (now_position * _directionFactor > _prePosition * _directionFactor) //往右移动
             {
                 //尝试删除最后一个
-                if (_showItemList.Count > 0)
+                if (_showItemList.Count > 1)
                 {
                     UnlimitedItem last_item = _showItemList[_showItemList.Count - 1];
                     float item1_position = (now_position + last_item.Position) * _directionFactor;
-                    // Scrolling back: the last row is dropped once its start is past the view end.
+                    // Scrolling back: the last row is dropped once its start is past the view end,
+                    // unless it is the only row left.
                     if (item1_position > _viewSize)
                     {
                         last_item.Clear();
