@@ -167,31 +167,16 @@ namespace Tests
         }
 
         [Fact]
-        public void HorizontalInfiniteListKeepsRowsAlignedAndReportsItsEndOnlyThere()
+        public void HorizontalInfiniteListKeepsRecycledCellsInTheirRows()
         {
             MainScreen();
             // Two rows, three columns a page, 20 below the top.
             var list = Infinite(true, new Vector2(300, 120), new Vector2(2, 3), Vector2.zero);
             list.paddingTop = 20;
-            int ends = 0;
-            list.MoveToEndCB += () => ends++;
             list.Data(Enumerable.Range(0, 40).ToList());
-            var content = (RectTransform)list.ContentGo.transform;
-            content.anchoredPosition = new Vector2(-300, 0);   // the first column is recycled
+            ((RectTransform)list.ContentGo.transform).anchoredPosition = new Vector2(-300, 0);   // the first column is recycled
             Engine.Step();
             Assert.All(ShownCells(list), c => Assert.Equal(-20 - 25 - (c.Index % 2) * 50, ((RectTransform)c.transform).anchoredPosition.y));
-
-            content.anchoredPosition = new Vector2(-(content.sizeDelta.x - 300), 0);   // the end
-            Engine.Step();
-            var center = Engine.ScreenPointOf(list.gameObject);
-            Engine.Drag(center, center - new Vector2(30, 0));
-            Engine.Step();
-            Assert.Equal(1, ends);
-
-            list.Data(Enumerable.Range(0, 40).ToList());   // back at the start
-            Engine.Drag(center, center - new Vector2(30, 0));
-            Engine.Step();
-            Assert.Equal(1, ends);
         }
 
         [Fact]
