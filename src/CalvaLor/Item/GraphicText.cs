@@ -58,6 +58,8 @@ namespace CalvaLor.Item {
                 {
                     //插入一段图文混排
                     var rootObj = UnityEngine.UI.DefaultControls.CreateImage(new UnityEngine.UI.DefaultControls.Resources());
+                    // Hidden like a pooled one until a sprite of the tag's name is found.
+                    rootObj.SetActive(false);
                     var rt = rootObj.transform as RectTransform;
                     if (rt)
                     {
@@ -95,8 +97,10 @@ namespace CalvaLor.Item {
                 if (imgObj.activeSelf)
                 {
                     // Width is size times 0.9052734; height keeps the sprite's aspect ratio, e.g.
-                    // size 32 with a sprite twice as wide as tall gives about 29 by 14.5.
-                    float scale = float.Parse(m.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture) * 0.9052734f;
+                    // size 32 with a sprite twice as wide as tall gives about 29 by 14.5. A size in
+                    // percent is that share of fontSize.
+                    string size = m.Groups[2].Value;
+                    float scale = float.Parse(size.TrimEnd('%'), System.Globalization.CultureInfo.InvariantCulture) * (size.EndsWith("%") ? fontSize / 100f : 1f) * 0.9052734f;
                     float scaleHeight = (img.sprite.bounds.size.y / img.sprite.bounds.size.x) * scale;
                     img.rectTransform.sizeDelta = new Vector2(scale, scaleHeight);
                 }
