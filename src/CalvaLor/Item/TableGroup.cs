@@ -182,9 +182,11 @@ namespace CalvaLor.Item
 
 			int maxPageCount = GetMaxPageCount (_totalItemsCount, _pageItemsCount);
 			for (int i = 0; i < maxPageCount; i++) {
+				// Pages never built through ShowPage are skipped; they get their count when built.
+				if (!_pageDic.ContainsKey (i)) {
+					continue;
+				}
 				int pageItemCount = this.GetPageItemsCount (i);
-				// Assumes every page up to the last exists; pages never built through ShowPage
-				// make this throw.
 				_pageDic [i].SetPageItemsCount (pageItemCount);
 				yield return this.UpdatePage (i);
 			}
@@ -220,8 +222,7 @@ namespace CalvaLor.Item
 
 			GameObject pageGo = GameObject.Instantiate (_pagePrefab);
 			pageGo.transform.SetParent (this.transform);
-			// An all-zero quaternion is not a valid rotation; Unity treats it as identity here.
-			pageGo.transform.localRotation = new Quaternion (0, 0, 0, 0);
+			pageGo.transform.localRotation = Quaternion.identity;
 			pageGo.transform.localScale = Vector3.one;
 			pageGo.transform.localPosition = Vector3.zero;
 
@@ -299,11 +300,12 @@ namespace CalvaLor.Item
 			if (changeIndex < _currPageIndex) {
 				// Going back, every page between the old and new one is brought into view and
 				// paged in.
+				// Pages in between that were never built are skipped.
 				for (int i = _currPageIndex; i >= changeIndex; i--) {
-					_pageDic [i].PageInTheView ();
+					if (_pageDic.ContainsKey (i)) _pageDic [i].PageInTheView ();
 				}
 				for (int i = _currPageIndex - 1; i >= changeIndex; i--) {
-					_pageDic [i].PageIn ();
+					if (_pageDic.ContainsKey (i)) _pageDic [i].PageIn ();
 				}
 				foreach (KeyValuePair<int, TablePage> kv in _pageDic) {
 					if (kv.Key != changeIndex) {
@@ -312,11 +314,11 @@ namespace CalvaLor.Item
 				}
 			} else if (changeIndex > _currPageIndex) {
 				for (int i = _currPageIndex; i <= changeIndex; i++) {
-					_pageDic [i].PageInTheView ();
+					if (_pageDic.ContainsKey (i)) _pageDic [i].PageInTheView ();
 				}
 				// Going forward, the pages being passed are paged out; the target itself is not.
 				for (int i = _currPageIndex; i < changeIndex; i++) {
-					_pageDic [i].PageOut ();
+					if (_pageDic.ContainsKey (i)) _pageDic [i].PageOut ();
 				}
 				foreach (KeyValuePair<int, TablePage> kv in _pageDic) {
 					if (kv.Key != changeIndex) {
@@ -388,9 +390,10 @@ namespace CalvaLor.Item
 			int maxPageCount = GetMaxPageCount (_totalItemsCount, _pageItemsCount);
 
 			// Neighbours are built only when the adjacent page is missing, so gaps further out are
-			// not filled.
+			// not filled; pages within three that already exist are kept.
 			if (!_pageDic.ContainsKey (currPageIndex + 1) && currPageIndex + 1 < maxPageCount) {
 				for (int i = currPageIndex + 1; i < maxPageCount && i <= currPageIndex + 3; i++) {
+					if (_pageDic.ContainsKey (i)) continue;
 					yield return CreatePage (i);
 					yield return UpdatePage (i);
 				}
@@ -398,6 +401,7 @@ namespace CalvaLor.Item
 
 			if (currPageIndex > 0 && !_pageDic.ContainsKey (currPageIndex - 1)) {
 				for (int i = currPageIndex - 1; i >= 0 && i >= currPageIndex - 3; i--) {
+					if (_pageDic.ContainsKey (i)) continue;
 					yield return CreatePage (i);
 					yield return UpdatePage (i);
 				}
@@ -414,12 +418,9 @@ namespace CalvaLor.Item
 		void SetRangPageVisible ()
 		{
 			int maxPageCount = GetMaxPageCount (_totalItemsCount, _pageItemsCount);
-			// Assumes page keys run 0..Count-1 without gaps, otherwise the lookup throws.
-			for (int i = 0; i < maxPageCount && i < _pageDic.Count; i++) {
-				_pageDic [i].gameObject.SetActive (true);
-			}
-			for (int i = _pageDic.Count - 1; i >= maxPageCount; i--) {
-				_pageDic [i].gameObject.SetActive (false);
+			// Built pages within the page count are shown, the rest hidden.
+			foreach (var data in _pageDic) {
+				data.Value.gameObject.SetActive (data.Key < maxPageCount);
 			}
 		}
 	}

@@ -203,7 +203,7 @@ namespace CalvaLor.Item
 
                 // Every new item starts at the page origin with unit scale; the caller's layout
                 // positions it later.
-                go.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                go.transform.localRotation = Quaternion.identity;
                 go.transform.localScale = Vector3.one;
                 go.transform.localPosition = Vector3.zero;
 
