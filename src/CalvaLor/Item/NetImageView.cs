@@ -15,6 +15,7 @@ namespace CalvaLor.Item
         private bool _loadFailed = false;
         private Action<NetImageView,bool> _onLoadedCallback; //加载成功
         DownloadCacheInfo _cacheInfo;
+        Sprite _loadedSprite;
 
 		[UIObject("image")]
 		public GameObject ImageGo{ get; set;}
@@ -95,6 +96,9 @@ namespace CalvaLor.Item
                 ReSetDefaultImage();
             }
 
+			// The previous URL's request, if still in flight, no longer reaches this view.
+			ImageDownloader prevLoader = DownloadUrl != null ? Services.GetService<DownloadService>().GetDownloader(_cacheInfo) : null;
+			if (prevLoader != null) prevLoader.UnLoad(DownloadUrl, OnImageDownloaded);
 			this.DownloadUrl = url;
 			this.CacheInMemory=cacheInMemory;
             this._onLoadedCallback = onLoadedCallback;
@@ -129,6 +133,9 @@ namespace CalvaLor.Item
                 ReSetDefaultImage();
             }
 
+            // The previous URL's request, if still in flight, no longer reaches this view.
+            ImageDownloader prevLoader = DownloadUrl != null ? Services.GetService<DownloadService>().GetDownloader(_cacheInfo) : null;
+            if (prevLoader != null) prevLoader.UnLoad(DownloadUrl, OnImageDownloaded);
             this.DownloadUrl = url;
             this.CacheInMemory = cacheInMemory;
             this._onLoadedCallback = onLoadedCallback;
@@ -155,8 +162,10 @@ namespace CalvaLor.Item
 				if (image != null)
 				{
                     Texture2D texture=(obj as Texture2D);
-                    // Builds a full-texture sprite with a centred pivot; obj must be a Texture2D.
-                    image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                    // Builds a full-texture sprite with a centred pivot; obj must be a Texture2D. The
+                    // sprite built by the previous load is destroyed.
+                    if (_loadedSprite != null) Destroy(_loadedSprite);
+                    image.sprite = _loadedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 				}
 
 				//加载图片完成 判断加载是否完成
