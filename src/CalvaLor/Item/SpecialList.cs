@@ -11,7 +11,8 @@ namespace CalvaLor.Item
     /// <summary>
     /// Horizontal carousel: children of the position container are slots, ordered left to right,
     /// and the middle slot ((count - 1) / 2) is the selected place. Needs at least three slots,
-    /// since slots 1 and 2 set the spacing, depth and scale slopes.
+    /// since slots 1 and 2 set the spacing, and the middle slot and the one left of it the depth
+    /// and scale slopes.
     /// </summary>
     public class SpecialList : TKBehaviour
     {
@@ -129,10 +130,12 @@ namespace CalvaLor.Item
             }
             _middlePos = _posList[(_posList.Count - 1) / 2];
 
-            // Depth gained per unit of x away from the middle, and scale lost per unit of x; both
-            // assume a layout symmetric about the middle slot.
-            _ZPosDeta = (_posList[1].transform.localPosition.z - _posList[2].transform.localPosition.z) / (_posList[2].transform.localPosition.x - _posList[1].transform.localPosition.x);
-            _scaleDeta = (_posList[2].transform.localScale.x - _posList[1].transform.localScale.x) / (_posList[2].transform.localPosition.x - _posList[1].transform.localPosition.x);
+            // Depth gained per unit of x away from the middle, and scale lost per unit of x, taken
+            // from the middle slot and the one left of it; both assume a layout symmetric about the
+            // middle slot.
+            Transform leftPos = _posList[(_posList.Count - 1) / 2 - 1].transform;
+            _ZPosDeta = (leftPos.localPosition.z - _middlePos.transform.localPosition.z) / (_middlePos.transform.localPosition.x - leftPos.localPosition.x);
+            _scaleDeta = (_middlePos.transform.localScale.x - leftPos.localScale.x) / (_middlePos.transform.localPosition.x - leftPos.localPosition.x);
 
             // Handlers are added only when the event is empty, so repeated SetItem calls do not
             // stack subscriptions, but a handler from another owner blocks this one.
@@ -291,8 +294,9 @@ namespace CalvaLor.Item
                 }
             }
             // No item near the middle: the whole row is off to one side, so it snaps back to the
-            // first item (row pushed right) or to the last item (row pushed left).
-            if (isPosItem)
+            // first item (row pushed right) or to the last item (row pushed left); with no items
+            // there is nothing to snap.
+            if (isPosItem && items.Count > 0)
             {
                 int middleIndex = (_posList.Count - 1) / 2;
                 if (items[0].transform.localPosition.x > _middlePos.transform.localPosition.x)
@@ -381,7 +385,7 @@ namespace CalvaLor.Item
         private void ActionEnd(CCNode node)
         {
             movendNum++;
-            if (movendNum == items.Count)
+            if (movendNum >= items.Count)
             {
                 if (StopMiddleCallBack != null)
                 {
