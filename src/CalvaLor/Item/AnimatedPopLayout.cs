@@ -79,8 +79,8 @@ namespace CalvaLor.Item
                     return;
                 }
 
-                // If the prefab is inactive in the hierarchy, nothing is released here and the
-                // layout stays registered until dispose runs again.
+                // If the prefab is inactive in the hierarchy, nothing can animate, so the release
+                // happens at once.
                 if(prefab_GameObject.activeInHierarchy)
                 {
                     if (isAlphaMask == true) {
@@ -114,6 +114,10 @@ namespace CalvaLor.Item
                     {
                         SystemManager.getInstance().StartCoroutine(this.delayDispose());
                     }
+                }
+                else
+                {
+                    DisposeImmediate();
                 }
                 
             }

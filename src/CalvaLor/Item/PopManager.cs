@@ -193,9 +193,9 @@ namespace CalvaLor.Item
 		
 
 		/// <summary>
-		/// Positions are shifted relative to where they already are, so calling this twice for the
-		/// same panel moves it twice. Example: depths [1,2] move panel 2 back by 1 plus 2, so 3
-		/// along forward.
+		/// Positions are shifted relative to where they already are: the panel at layoutIndex by the
+		/// summed Depth below it, the panels above it, already shifted, by its Depth only. Example:
+		/// a panel of Depth 1 inserted under one of Depth 2 stays put and moves that one by 1.
 		/// </summary>
 		private void ResetLayoutDepth(int layoutIndex)
         {
@@ -209,7 +209,10 @@ namespace CalvaLor.Item
                     {
                         for (int j = 0; j < i; j++)
                         {
-                            tplag += popPanelList[j].Depth;
+                            if (i == layoutIndex || j == layoutIndex)
+                            {
+                                tplag += popPanelList[j].Depth;
+                            }
                         }
                         if (tmpPanel.layout_GameObject != null)
                         {
