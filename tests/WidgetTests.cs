@@ -189,6 +189,114 @@ namespace Tests
             Assert.True(Shows("text_dialog"));
             Engine.Run(0.7f);
             Assert.False(Shows("text_dialog"));
+
+            // Hidden when disposed: nothing can animate, so it is released at once.
+            var hidden = new AnimatedPopLayout("prefab/ui/text_dialog", "text_dialog", "", true) { DisposeDelay = 1f };
+            hidden.show();
+            Engine.Run(0.5f);
+            hidden.prefab_GameObject.SetActive(false);
+            hidden.dispose();
+            Assert.True(hidden.IsDisposed);
+        }
+
+        [Fact]
+        public void GraphicTextHidesUnknownSpritesAndSizesPercentOfTheFont()
+        {
+            MainScreen();
+            var text = new GameObject("graphic_text", typeof(RectTransform)).AddComponent<GraphicText>();
+            var coin = Sprite.Create(new Texture2D(64, 32), new Rect(0, 0, 64, 32), new Vector2(0.5f, 0.5f));
+            coin.name = "coin";
+            text.SpriteList = new[] { coin };
+            text.fontSize = 40;
+            text.text = "a <quad sprite=gem size=32 /> b <quad sprite=coin size=50% />";
+            var images = text.GetComponentsInChildren<Image>(true);
+            Assert.False(images[0].gameObject.activeSelf);
+            Assert.True(images[1].gameObject.activeSelf);
+            Assert.Equal(20 * 0.9052734f, images[1].rectTransform.sizeDelta.x, 3);
+            Assert.Equal(10 * 0.9052734f, images[1].rectTransform.sizeDelta.y, 3);
+        }
+
+        [Fact]
+        public void NetImageViewReportsOnlyTheLastLoad()
+        {
+            MainScreen();
+            string Png(string name, int w)
+            {
+                var b = new byte[33];
+                new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, (byte)w, 0, 0, 0, 16 }.CopyTo(b, 0);
+                string path = System.IO.Path.Combine(Application.persistentDataPath, name);
+                System.IO.File.WriteAllBytes(path, b);
+                return path;
+            }
+            var go = new GameObject("net_image", typeof(RectTransform));
+            new GameObject("image", typeof(RectTransform), typeof(Image)).transform.SetParent(go.transform, false);
+            var view = go.AddComponent<NetImageView>();
+            var reported = new List<int>();
+            view.Load(Png("old.png", 64), false);
+            view.Load(Png("new.png", 32), false, false, false, (v, ok) => reported.Add(v.ImageGo.GetComponent<Image>().sprite.texture.width));
+            Engine.Run(0.5f);
+            Assert.Equal(new[] { 32 }, reported);
+            Assert.Equal(32, view.ImageGo.GetComponent<Image>().sprite.texture.width);
+        }
+
+        [Fact]
+        public void SpecialListWithThreeSlotsShrinksAndSinksItemsDraggedFromTheMiddle()
+        {
+            MainScreen();
+            var root = new GameObject("carousel");
+            root.SetActive(false);
+            var content = new GameObject("content");
+            var slots = new GameObject("slots");
+            root.AddComponent<WelviVio.GameObjectList>().GameObjectLst.AddRange(new[] { content, slots });
+            for (int i = 0; i < 3; i++)
+            {
+                var slot = new GameObject("slot" + i).transform;
+                slot.SetParent(slots.transform, false);
+                slot.localPosition = new Vector3(-100 + 100 * i, 0, i == 1 ? 0 : -50);
+                slot.localScale = Vector3.one * (i == 1 ? 1f : 0.8f);
+            }
+            var list = root.AddComponent<SpecialList>();
+            root.SetActive(true);
+            var cards = Enumerable.Range(0, 3).Select(i => new GameObject("card" + i)).ToList();
+            list.SetItem(cards);
+
+            content.GetComponent<ListItemBehaviour>().OnItemDrag(content, new PointerEventData(EventSystem.current) { delta = new Vector2(20, 0) });
+            Assert.Equal(new Vector3(20, 0, -10), cards[1].transform.localPosition);
+            Assert.Equal(0.96f, cards[1].transform.localScale.x, 4);
+        }
+
+        [Fact]
+        public void TableGroupShowsPagesInAnyOrderAndUpdatesAndRecountsThem()
+        {
+            MainScreen();
+            var page = new GameObject("page");
+            page.AddComponent<TablePage>();
+            var group = new GameObject("table").AddComponent<TableGroup>();
+            // The page and item views come in as the asset service would hand them over.
+            foreach (var (field, value) in new (string, object)[] { ("_isInitRes", true), ("_pagePrefab", page), ("_itemPrefab", new GameObject("item")) })
+                typeof(TableGroup).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(group, value);
+            group.InitCount(2, 40);
+            var updated = new HashSet<int>();
+            group.InitDelegate((item, index) => updated.Add(index));
+            void Run(System.Collections.IEnumerator step) { group.StartCoroutine(step); Engine.Run(3f); }
+
+            // Page 5 builds 2..8; page 0 then fills 1 beside the pages already there.
+            Run(group.ShowPage(5));
+            Run(group.ShowPage(0));
+            Assert.Equal(0, group.GetCurrPageIndex());
+            Assert.Equal(Quaternion.identity, group.GetItemGo(3).transform.rotation);
+            // A jump past pages never built, then an update of all pages, then another page.
+            Run(group.ShowPage(19));
+            Assert.Equal(19, group.GetCurrPageIndex());
+            updated.Clear();
+            Run(group.UpdateAllPages());
+            Assert.Contains(38, updated);
+            Run(group.ShowPage(17));
+            Assert.Equal(17, group.GetCurrPageIndex());
+            // Fewer items: pages past the new count are hidden.
+            group.InitCount(2, 20);
+            Assert.True(group.GetPage(0).gameObject.activeSelf);
+            Assert.False(group.GetPage(19).gameObject.activeSelf);
         }
 
         [Fact]
