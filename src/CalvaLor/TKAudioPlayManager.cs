@@ -29,6 +29,11 @@ namespace CalvaLor
         /// </summary>
         private bool _canPlayBackMusic;
         private bool _canPlayEffectMusic;
+        /// <summary>
+        /// Set by PauseBackMusic until ResumeBackMusic, so Update does not take a paused ONCE
+        /// background track for a finished one.
+        /// </summary>
+        private bool _backMusicPaused;
 
         public bool canPlayBackMusic
         {
@@ -110,6 +115,8 @@ namespace CalvaLor
                 this.m_audioSourceItems[++this.m_audioIdx] = backAudioSourceItem;
                 backAudioSourceItem.audioIdx = this.m_audioIdx;
             }
+            // The item no longer plays a file, so a later request by file name loads it again.
+            backAudioSourceItem.soundFileName = null;
             backAudioSourceItem.TKAudioPlayManagerType = TKAudioPlayManagerType;
             if (backAudioSourceItem.TKAudioPlayManagerType == TKAudioPlayManagerType.LOOP)
             {
@@ -189,9 +196,9 @@ namespace CalvaLor
             {
                 backAudioSourceItem.audioSource.loop = false;
             }
-            // && binds tighter than ||: reload when the source is idle, or when a clip is set
-            // whose name does not appear inside soundFileName.
-            if (!backAudioSourceItem.audioSource.isPlaying || instance.backMusic != null && !soundFileName.Contains(instance.backMusic.name))
+            // Reload when the source is idle, when no clip is set (a fade-out cleared it), or when
+            // the clip's name does not appear inside soundFileName.
+            if (!backAudioSourceItem.audioSource.isPlaying || instance.backMusic == null || !soundFileName.Contains(instance.backMusic.name))
             {
                 StartLoadAudioClip(backAudioSourceItem, true);
             }
@@ -383,6 +390,7 @@ namespace CalvaLor
                     this.m_audioSourceItems[audioIdx].audioSource.Pause();
                 }
             }
+            _backMusicPaused = true;
         }
         /// <summary>
         /// Unlike PauseBackMusic, resuming respects canPlayBackMusic.
@@ -391,6 +399,7 @@ namespace CalvaLor
         {
             if (canPlayBackMusic)
             {
+                _backMusicPaused = false;
                 foreach (uint audioIdx in this.m_audioSourceItems.Keys)
                 {
                     AudioSourceItem item = this.m_audioSourceItems[audioIdx];
@@ -423,6 +432,11 @@ namespace CalvaLor
             {
                 audioSource.volume = startVolume;
             }
+            // A track faded to silence is stopped, so the next request starts it again.
+            else if (audioSource.volume <= 0)
+            {
+                audioSource.Stop();
+            }
         }
         void OnDestroy()
         {
@@ -450,9 +464,9 @@ namespace CalvaLor
                 if (item.Value != null)
                 {
                     AudioSourceItem audioSourceItem = item.Value;
-                    // A ONCE item is finished once it has a clip and is not playing; any item
-                    // marked isForceStop is also removed.
-                    if ((audioSourceItem.TKAudioPlayManagerType == TKAudioPlayManagerType.ONCE && audioSourceItem.audioSource.clip != null && !audioSourceItem.audioSource.isPlaying) || audioSourceItem.isForceStop)
+                    // A ONCE item is finished once it has a clip and is not playing (a paused
+                    // background track is not); any item marked isForceStop is also removed.
+                    if ((audioSourceItem.TKAudioPlayManagerType == TKAudioPlayManagerType.ONCE && audioSourceItem.audioSource.clip != null && !audioSourceItem.audioSource.isPlaying && !(audioSourceItem.isBackMusic && _backMusicPaused)) || audioSourceItem.isForceStop)
                     {
                         _toRemove.Add(item.Key);
                     }
