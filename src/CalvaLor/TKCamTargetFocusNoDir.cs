@@ -46,12 +46,16 @@ namespace CalvaLor
         {
             _lifeTime = life;
             _secondSinceStarted = 0f;
+            // A focus still running keeps the pose saved when it began.
+            if (!_activity)
+            {
+                _initialPostion = transform.position;
+            }
             _activity = true;
             if (!enabled)
             {
                 enabled = true;
             }
-            _initialPostion = transform.position;
             Vector3 back = Quaternion.Euler(xAngle, yAngle, 0f) * (transform.rotation * Vector3.back);
             transform.position = target.position + back * distance;
         }

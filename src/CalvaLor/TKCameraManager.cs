@@ -98,12 +98,13 @@ namespace CalvaLor
         }
 
         /// <summary>
-        /// When the active controller finishes, it is disabled and the exit event fires once, then
-        /// the plain base controller takes over so the check does not fire again each frame.
+        /// When the active focus controller finishes, it is disabled and the exit event fires once,
+        /// then the plain base controller takes over again, enabled; the base controller itself is
+        /// never taken for a finished focus, so the check does not fire again each frame.
         /// </summary>
         public void LateUpdate()
         {
-            if (_currentCamCtrl != null && _currentCamCtrl.Activity == false)
+            if (_currentCamCtrl != null && _currentCamCtrl.Activity == false && _currentCamCtrl.GetType() != typeof(TKCameraController))
             {
                 _currentCamCtrl.enabled = false;
                 if (_camMovingEixtEvt != null)
@@ -112,6 +113,7 @@ namespace CalvaLor
                 }
 
                 _currentCamCtrl = GetCameraController<TKCameraController>();
+                _currentCamCtrl.enabled = true;
             }
         }
 

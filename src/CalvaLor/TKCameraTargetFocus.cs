@@ -89,19 +89,21 @@ namespace CalvaLor
         }
 
         /// <summary>
-        /// The pose is saved before the move, so OnEnded returns the camera to where it was when
-        /// this focus began.
+        /// The pose is saved before the move, unless a focus is still running, so OnEnded returns
+        /// the camera to where it was when the first of them began.
         /// </summary>
         void OnStarted()
         {
+            if (!_activity)
+            {
+                _initialPostion = transform.position;
+                _initalRot = transform.rotation;
+            }
             _activity = true;
             if (!enabled)
             {
                 enabled = true;
             }
-
-            _initialPostion = transform.position;
-            _initalRot = transform.rotation;
 
             // The angles are applied in the target's local frame. The camera sits distance along
             // the rotated forward and looks back along it toward the offset point.
