@@ -40,11 +40,14 @@ namespace CalvaLor
             Diagnostic.Log("Waiting :: NotifyShow, showCount= " + showCount);
             if (showCount > 1)
             {
-                // A nested request only adds to the count and arms its own timeout; the delay of
-                // the first call stays in effect.
+                // A nested request only adds to the count and arms the one timeout again, which
+                // then closes the overlay duration seconds after the latest request, so the timer
+                // of a request already disposed cannot close it; the delay of the first call stays
+                // in effect.
+                sNode.UnscheduleAllSelectors();
                 sNode.ScheduleOnce((float t) =>
                 {
-                    NotifyDispose();
+                    ForceDispose();
                 }, duration);
                 return;
             }
