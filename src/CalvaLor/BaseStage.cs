@@ -489,7 +489,13 @@ namespace CalvaLor
         }
 
         /// <summary>
-        /// Adds a CanvasGroup when none exists; ShowByCanvasGroup removes it again.
+        /// The alpha of each CanvasGroup that was set up before HideByCanvasGroup hid its object.
+        /// </summary>
+        static Dictionary<CanvasGroup, float> s_groupAlpha = new Dictionary<CanvasGroup, float>();
+
+        /// <summary>
+        /// Adds a CanvasGroup when none exists; ShowByCanvasGroup removes it again. A group set up
+        /// beforehand is kept and its alpha remembered.
         /// </summary>
         public static void HideByCanvasGroup(GameObject go)
         {
@@ -499,17 +505,27 @@ namespace CalvaLor
                 group = go.AddComponent<CanvasGroup>();
 
             }
+            else if (!s_groupAlpha.ContainsKey(group))
+            {
+                s_groupAlpha[group] = group.alpha;
+            }
             group.alpha = 0;
         }
 
         /// <summary>
-        /// Removing the group brings back the normal look, including any CanvasGroup set up on this
-        /// object beforehand.
+        /// Removing the added group brings back the normal look; a CanvasGroup set up on this object
+        /// beforehand gets its alpha back instead.
         /// </summary>
         public static void ShowByCanvasGroup(GameObject go)
         {
             CanvasGroup group = go.GetComponent<CanvasGroup>();
-            if (group != null)
+            float alpha;
+            if (group != null && s_groupAlpha.TryGetValue(group, out alpha))
+            {
+                s_groupAlpha.Remove(group);
+                group.alpha = alpha;
+            }
+            else if (group != null)
             {
                 GameObject.DestroyImmediate(group);
             }
