@@ -52,9 +52,9 @@ namespace CalvaLor.Extensions.GameDebug
 			overFrameCounter++;
 			deltaTime += currFrameTime;
 
-			// With targetFrameRate -1 this is negative, so every frame counts as an overrun; with
-			// 0 it is infinity and none do.
-			float expectTime = 1.0f / UnityEngine.Application.targetFrameRate;
+			// With no target (targetFrameRate -1 or 0) this is infinity and no frame counts as an
+			// overrun.
+			float expectTime = 1.0f / UnityEngine.Mathf.Max(0, UnityEngine.Application.targetFrameRate);
 			if (currFrameTime > expectTime)
 			{
 				var currOver = currFrameTime - expectTime;

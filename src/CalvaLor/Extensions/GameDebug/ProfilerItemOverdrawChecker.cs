@@ -124,6 +124,8 @@ namespace CalvaLor.Extensions.GameDebug
 				for (int i = 0; i < mats.Length; i++)
 				{
 					var mat = mats[i];
+					// An empty slot stays empty.
+					if (mat == null) continue;
 					matSetCache.Add(mat);
 					nextMats[i] = getOverdrawMat(mat);
 				}

@@ -84,9 +84,9 @@ namespace CalvaLor.Extensions.GameDebug {
         /// <param name="action"></param>
         /// <returns></returns>
         public static float executeForUI(Func<float> action) {
-            // Turns off every 3D renderer so only interface cost is timed, and restores them
-            // afterwards even if they were off before.
-            var children = GameObject.FindObjectsOfType<Renderer>();
+            // Turns off every enabled 3D renderer so only interface cost is timed, and turns the
+            // same ones on again afterwards.
+            var children = Array.FindAll(GameObject.FindObjectsOfType<Renderer>(), c => c.enabled);
             each<Renderer>(children, c => c.enabled = false);
             var result = action();
             each<Renderer>(children, c => c.enabled = true);
@@ -114,14 +114,16 @@ namespace CalvaLor.Extensions.GameDebug {
         /// </summary>
         public static float processUI(List<Graphic> uilist, RenderTexture rt, int times) {
             Graphics.Blit(Texture2D.blackTexture, rt);
-            var uis = GameObject.FindObjectsOfType<Graphic>();
+            // Only the graphics enabled now are switched, so those off before stay off.
+            var uis = Array.FindAll(GameObject.FindObjectsOfType<Graphic>(), ui => ui.enabled);
             each<Graphic>(uis, ui => ui.enabled = false);
             var visiableCamera = new List<Camera>();
             foreach (var ui in uilist) {
                 var c = ui.canvas.worldCamera;
                 // Each canvas camera is timed once even if many graphics share it; canvases with
-                // no worldCamera are skipped.
-                if (c && !visiableCamera.Contains(c)) {
+                // no worldCamera are skipped, and so are cameras already drawing into a texture,
+                // so their target is never taken over or later set to null.
+                if (c && !visiableCamera.Contains(c) && c.targetTexture == null) {
                     c.targetTexture = rt;
                     visiableCamera.Add(c);
                     c.Render();
@@ -162,7 +164,7 @@ namespace CalvaLor.Extensions.GameDebug {
         /// <param name="action"></param>
         /// <returns></returns>
         private static float executeForRender(Func<float> action) {
-            var children = GameObject.FindObjectsOfType<Canvas>();
+            var children = Array.FindAll(GameObject.FindObjectsOfType<Canvas>(), c => c.enabled);
             each<Canvas>(children, c => c.enabled = false);
             var result = action();
             each<Canvas>(children, c => c.enabled = true);
@@ -269,7 +271,8 @@ namespace CalvaLor.Extensions.GameDebug {
         /// <returns></returns>
         private static float processRender(List<Renderer> renders, RenderTexture rt, int times) {
             Graphics.Blit(Texture2D.blackTexture, rt);
-            var othersArr = GameObject.FindObjectsOfType<Renderer>();
+            // Only the renderers enabled now are switched, so those off before stay off.
+            var othersArr = Array.FindAll(GameObject.FindObjectsOfType<Renderer>(), c => c.enabled);
             var visiarby = GameObject.FindObjectsOfType<Camera>();
             var visiableCamera = new List<Camera>();
             each<Renderer>(othersArr, c => c.enabled = false);
