@@ -95,10 +95,11 @@ public class PopLayoutStackMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves the delayed queue and its callbacks in place.
+    /// Leaves the delayed queue and its callbacks in place; a pending open is stopped.
     /// </summary>
     public void Clear()
     {
+        StopAllCoroutines();
         _popLayoutQueue.Clear();
         _callBack = null;
         _wait_showing = false;

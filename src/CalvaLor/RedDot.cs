@@ -116,8 +116,10 @@ namespace CalvaLor
         /// </summary>
         public void DeleteChild(int id)
         {
-            // Matches on ID alone, so children of every type with this ID are removed.
+            // Matches on ID alone, so children of every type with this ID are removed; this node
+            // then recomputes from the children left.
             children.RemoveAll(child => child.RedDotID == id);
+            Update();
         }
 
         /// <summary>

@@ -30,9 +30,12 @@ namespace CalvaLor
         {
             var scaler = GetComponentInParent<CanvasScaler>();
             // The previous match value is saved in a static, so it is shared by every root
-            // adapter. A second Setup call without a Restore in between would save 1 over the
-            // original value.
-            _matchWidthOrHeight = scaler.matchWidthOrHeight;
+            // adapter. A second Setup call without a Restore in between finds 1 already set and
+            // keeps the saved value.
+            if (scaler.matchWidthOrHeight != 1.0f)
+            {
+                _matchWidthOrHeight = scaler.matchWidthOrHeight;
+            }
             scaler.matchWidthOrHeight = 1.0f;
 
             var rt = base.gameObject.GetComponent<RectTransform>();

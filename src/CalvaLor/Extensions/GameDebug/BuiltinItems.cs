@@ -85,8 +85,8 @@ namespace CalvaLor.Extensions.GameDebug {
         private void doUpdateImgMat(int b) {
             var items = getItems();
             int cnt = setProperty(b);
-            // Prepends the count of changed components to the label text.
-            dop_selector.itemText.text = cnt + "+" + dop_selector.itemText.text;
+            // The count of changed components, then the picked option's name.
+            dop_selector.itemText.text = cnt + "+" + (b == 0 ? "default" : getItemName(items[b - 1]));
         }
 
         private void revertDefault() {

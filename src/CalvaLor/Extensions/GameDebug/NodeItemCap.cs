@@ -14,7 +14,12 @@ namespace CalvaLor.Extensions.GameDebug {
 
         protected abstract float doTestStep(RenderTexture target);
 
+        RenderTexture _temporary;
+
         protected void OnDestroy() {
+            if (_temporary != null) {
+                RenderTexture.ReleaseTemporary(_temporary);
+            }
         }
 
         private void doTest() {
@@ -23,7 +28,7 @@ namespace CalvaLor.Extensions.GameDebug {
 
         /// <summary>
         /// Reuses the button's RenderTexture when there is one; otherwise takes a screen-sized
-        /// temporary texture that stays on the image.
+        /// temporary texture that stays on the image until OnDestroy releases it.
         /// </summary>
         private RenderTexture getTexture(Button btn) {
             RenderTexture rt = null;
@@ -34,6 +39,7 @@ namespace CalvaLor.Extensions.GameDebug {
             }
             else {
                 rt = RenderTexture.GetTemporary(Screen.width, Screen.height, 8);
+                _temporary = rt;
                 img.texture = rt;
             }
             return rt;
