@@ -213,6 +213,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ABlurredDialogGivesTheStageItsOwnCanvasGroupBack()
+        {
+            Launch();
+            var root = ((BaseStage)SystemManager.getInstance().GetStage()).PanelMgr.UIRoot.gameObject;
+            var group = root.AddComponent<CanvasGroup>();
+            group.alpha = 0.8f;
+            CalvaLor.Item.DefaultDialogUtils.ShowTxtDialog("covering", true, null, null, false);
+            Engine.Run(0.5f);
+            Assert.Equal(0f, group.alpha);
+            Tap("confirm");
+            Assert.Same(group, root.GetComponent<CanvasGroup>());
+            Assert.Equal(0.8f, group.alpha);
+        }
+
+        [Fact]
         public void SettingsLoadWhenTheSavedSettingVersionDiffers()
         {
             Launch();

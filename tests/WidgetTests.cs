@@ -160,6 +160,24 @@ namespace Tests
         }
 
         [Fact]
+        public void WaitingTimeoutOfAFinishedRequestLeavesALaterRequestOpen()
+        {
+            MainScreen();
+            Waiting.NotifyShow(0.1f, 1f);
+            Waiting.NotifyShow(0.1f, 1f);
+            Waiting.NotifyDispose();
+            Engine.Run(0.5f);
+            Waiting.NotifyShow(0.1f, 1f);
+            Engine.Run(0.7f);
+            Waiting.NotifyDispose();
+            Engine.Step();
+            Assert.True(Shows("loading_p"));
+            Waiting.NotifyDispose();
+            Engine.Step();
+            Assert.False(Shows("loading_p"));
+        }
+
+        [Fact]
         public void QueuedDialogsOpenOneAfterAnotherThenTheCallbackRuns()
         {
             var stage = MainScreen();
@@ -266,6 +284,122 @@ namespace Tests
             Engine.Run(1.2f);
             Assert.True(ended);
             Assert.Equal(Vector3.zero, rig.transform.position);
+        }
+
+        [Fact]
+        public void CameraFocusEndsWhereTheFirstFocusBeganAndHandsBackToAnEnabledBaseController()
+        {
+            MainScreen();
+            var rig = new GameObject("rig");
+            new GameObject("scene_camera", typeof(Camera)).transform.SetParent(rig.transform, false);
+            var target = new GameObject("target").transform;
+            target.position = new Vector3(5, 5, 0);
+            var cameras = Services.GetService<TKCameraManager>();
+            cameras.InitSceneCamera(rig);
+            var focus = ScriptableObject.CreateInstance<TKCameraParams>();
+            focus.camCtrl = ECameraCtrlType.ECam_Focus;
+            focus.lifeTime = 0.5f;
+            focus.distance = 10f;
+            for (int i = 0; i < 2; i++)
+            {
+                cameras.CameraFocusTarget(focus, target);
+                Engine.Run(0.2f);
+                Assert.NotEqual(Vector3.zero, rig.transform.position);
+                Engine.Run(1f);
+                Assert.Equal(Vector3.zero, rig.transform.position);
+                Assert.True(cameras.CameraController.GetType() == typeof(TKCameraController) && cameras.CameraController.enabled);
+            }
+
+            // A focus started while another runs ends where the first began.
+            var targetFocus = rig.GetComponent<TKCameraTargetFocus>();
+            targetFocus.StartCameraFocus(target, 10f, 0f, 0f, 0.5f);
+            Engine.Step();
+            targetFocus.StartCameraFocus(target, 4f, 0f, 0f, 0.5f);
+            Engine.Run(1f);
+            Assert.Equal(Vector3.zero, rig.transform.position);
+            Assert.Equal(Quaternion.identity, rig.transform.rotation);
+            cameras.CameraFocusTarget(target, 10f);
+            Engine.Step();
+            cameras.CameraFocusTarget(target, 4f);
+            Engine.Run(1.5f);
+            Assert.Equal(Vector3.zero, rig.transform.position);
+        }
+
+        [Fact]
+        public void BackMusicPlaysAfterAFadeOutAfterAClipAndAfterAPause()
+        {
+            MainScreen();
+            var audio = TKAudioPlayManager.instance;
+            audio.canPlayBackMusic = true;
+            string Heard() => string.Join(",", audio.GetComponents<AudioSource>().Where(a => a.isPlaying && a.volume > 0.9f).Select(a => a.clip.name));
+            audio.PlayBackMusic("prefab/ui/widget_tab|game_bg");
+            Engine.Run(0.2f);
+            Assert.Equal("game_bg", Heard());
+            audio.FadeOutBackMusic(0.3f);
+            Engine.Run(0.5f);
+            Assert.Equal("", Heard());
+            audio.PlayBackMusic("prefab/ui/widget_tab|boss_bg");
+            Engine.Run(0.2f);
+            Assert.Equal("boss_bg", Heard());
+
+            audio.PlayBackMusic(AudioClip.Create("menu_bg", 1, 1, 44100, false));
+            Engine.Run(0.2f);
+            audio.PlayBackMusic("prefab/ui/widget_tab|boss_bg");
+            Engine.Run(0.2f);
+            Assert.Equal("boss_bg", Heard());
+
+            audio.PlayBackMusic("prefab/ui/widget_tab|game_bg", WelviVio.TKAudioPlayManagerType.ONCE);
+            Engine.Run(0.2f);
+            audio.PauseBackMusic();
+            Engine.Run(0.2f);
+            audio.ResumeBackMusic();
+            Assert.Equal("game_bg", Heard());
+        }
+
+        [Fact]
+        public void DebugToolsLeaveHiddenRenderersAndOwnTargetTexturesAsTheyWere()
+        {
+            MainScreen();
+            var hidden = new GameObject("hidden_sprite").AddComponent<SpriteRenderer>();
+            hidden.enabled = false;
+            var sprite = new GameObject("sprite").AddComponent<SpriteRenderer>();
+            sprite.sharedMaterials = new Material[] { null, new Material((Shader)null) };
+            var uiCamera = new GameObject("ui_camera").AddComponent<Camera>();
+            var own = new RenderTexture(64, 64, 0);
+            uiCamera.targetTexture = own;
+            var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+            canvas.GetComponent<Canvas>().worldCamera = uiCamera;
+            var image = new GameObject("image", typeof(RectTransform), typeof(Image));
+            image.transform.SetParent(canvas.transform, false);
+            var rt = new RenderTexture(64, 64, 0);
+            SceneProfiler.dumpUI(new List<Graphic> { image.GetComponent<Image>() }, rt, 1);
+            SceneProfiler.dumpRender(new List<Renderer> { sprite }, rt, 1);
+            Assert.False(hidden.enabled);
+            Assert.True(sprite.enabled);
+            Assert.Same(own, uiCamera.targetTexture);
+
+            // The overdraw view skips an empty material slot and swaps the rest.
+            var checker = new GameObject("overdraw").AddComponent<ProfilerItemOverdrawChecker>();
+            checker.text = image.AddComponent<Text>();
+            checker.text.text = "Overdraw";
+            checker.tog = canvas.AddComponent<Toggle>();
+            checker.tog.targetGraphic = image.GetComponent<Image>();
+            checker.matRender = new Material((Shader)null);
+            Engine.Step();
+            var original = sprite.sharedMaterials[1];
+            checker.tog.isOn = true;
+            Assert.NotSame(original, sprite.sharedMaterials[1]);
+            checker.tog.isOn = false;
+            Assert.Same(original, sprite.sharedMaterials[1]);
+
+            // With no target frame rate, no frame counts as over time.
+            var fps = new GameObject("fps").AddComponent<FrameRateView>();
+            fps.btn_reset = new GameObject("reset").AddComponent<Button>();
+            fps.txt_over = new GameObject("over").AddComponent<Text>();
+            Application.targetFrameRate = -1;
+            try { Engine.Run(0.5f); }
+            finally { Application.targetFrameRate = 30; }
+            Assert.StartsWith("0.0#", fps.txt_over.text);
         }
 
         [Fact]
