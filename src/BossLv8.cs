@@ -130,10 +130,10 @@ public class BossLv8 : BossBase
 		#region //第二形态
 
 		spineAnim.loop = true;
-		spineAnim.AnimationName = "fight_1";
 		// The second form never exits; it runs until the object is destroyed.
 		while (true)
 		{
+			spineAnim.AnimationName = "fight_1";
 			shootRoot1.SetActive (true);
 			yield return new WaitForSeconds (5f);
 

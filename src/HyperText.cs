@@ -94,7 +94,7 @@ public class HyperText : Text, IPointerDownHandler, IPointerUpHandler, IDragHand
     /// closing tag match the opening kind, and Singleline lets the text span lines.
     /// </summary>
     protected readonly System.Text.RegularExpressions.Regex s_Regex =
-    new System.Text.RegularExpressions.Regex(@"<\s*(url|msg)\s*=(.+?)\s*(color=(.+))*>(.*?)<\s*/\1\s*>", RegexOptions.Singleline);
+    new System.Text.RegularExpressions.Regex(@"<\s*(url|msg)\s*=(.+?)\s*(color=(.+?))*>(.*?)<\s*/\1\s*>", RegexOptions.Singleline);
 
     protected List<HyperTextInfo> _infoList = new List<HyperTextInfo>();
 
@@ -384,6 +384,7 @@ public class HyperText : Text, IPointerDownHandler, IPointerUpHandler, IDragHand
         int lineIndex = 0;
         foreach (var info in _infoList)
         {
+            info.lineList.Clear();
             foreach (var rect in info.rectList)
             {
                 if (rect.xMax > rect.xMin)

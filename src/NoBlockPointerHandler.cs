@@ -154,7 +154,7 @@ public class NoBlockPointerHandler : MonoBehaviour
 				// Began and Ended checks, which cannot match them.
 				if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
 				{
-					ProcessPointer(PointerEventData.FramePressState.NotChanged, Input.mousePosition);
+					ProcessPointer(PointerEventData.FramePressState.NotChanged, touch.position);
 				}
 				if (touch.phase == TouchPhase.Began)
 				{

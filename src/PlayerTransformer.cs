@@ -29,13 +29,17 @@ public class PlayerTransformer : Player
         if (goCoroutine != null)
             StopCoroutine(goCoroutine);
         GameUtil.DestroyChildren(this.shooterRootDefault);
-        // The plane always comes back in its untransformed form, with a fresh default shooter, so
-        // the next enable starts the cycle from the start.
-        restoreFinished();
     }
 
     IEnumerator Go()
     {
+        // The plane always comes back in its untransformed form, with a fresh default shooter, so
+        // a re-enable starts the cycle from the start. The shooter is made a frame later, once the
+        // activation is over, as the hierarchy cannot change while it runs; on the first enable
+        // Start has made it by then.
+        yield return null;
+        if (this.defaultShooter == null)
+            restoreFinished();
         while (true)
         {
             // One cycle lasts 31.4s: 10s normal, a 0.8s change animation, 20s transformed, then a

@@ -29,7 +29,7 @@ public class TKCameraEffectsProxy: MonoBehaviour
     void OnEnable()
     {
         Camera cam = Camera.main;
-        if (cam == null)
+        if (cam == null || !bShake)
         {
             return;
         }

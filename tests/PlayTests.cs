@@ -294,6 +294,46 @@ namespace Tests
         }
 
         [Fact]
+        public void BossEightsSecondFormFiresWithItsFireAnimationEveryRound()
+        {
+            Play(8, 3);
+            Fighter.curHp = 1000;
+            Fighter.stopShoot();
+            Level.Invoke("OnBossComming", 0f);
+            Engine.Run(1f);
+            var boss = (BossLv8)Boss;
+            boss.OnHit(boss.hp * 3 / 5);
+            RunUntil(() => boss.spineAnim.AnimationName == "back_change", 60f);
+            for (int round = 0; round < 2; round++)
+            {
+                RunUntil(() => boss.shootRoot1.activeSelf, 16f);
+                Assert.Equal("fight_1", boss.spineAnim.AnimationName);
+                RunUntil(() => !boss.shootRoot1.activeSelf, 6f);
+            }
+        }
+
+        [Fact]
+        public void TheCameraEffectsProxyShakesOnlyWithItsShakeOn()
+        {
+            PlayQuiet();
+            var shake = Camera.main.GetComponent<WelviVio.CameraShake>() ?? Camera.main.gameObject.AddComponent<WelviVio.CameraShake>();
+            void Effect(bool on)
+            {
+                var go = new GameObject("camera_effect");
+                go.SetActive(false);
+                var proxy = go.AddComponent<TKCameraEffectsProxy>();
+                proxy.bShake = on;
+                proxy.shakeTime = 1f;
+                go.SetActive(true);
+                Engine.Run(0.2f);
+            }
+            Effect(false);
+            Assert.Equal(0f, shake.shake);
+            Effect(true);
+            Assert.True(shake.shake > 0f);
+        }
+
+        [Fact]
         public void AnEnemyFlashesLosesHitPointsAndDiesOnceIntoScoreCoinsAndATool()
         {
             Play(1);

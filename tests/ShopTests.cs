@@ -75,6 +75,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ASwipeToALockedFighterDuringTheUpgradeAnimationGoesThrough()
+        {
+            MainScreen(3000);
+            int errors = 0;
+            Application.LogCallback count = (text, trace, type) => { if (type == LogType.Exception) errors++; };
+            Application.logMessageReceived += count;
+            try
+            {
+                Tap("fighter_btn", 2f);
+                Tap("level_up_btn", 0.1f);
+                var from = Engine.ScreenPointOf(Find("page_view"));
+                Engine.Drag(from, from + new Vector2(-150, 0));
+                Engine.Run(2f);
+                Assert.NotNull(Find("gold_unlock_btn"));
+                Assert.Equal(2, UserDataMgr.Instance.GetPlayerClass(1));
+                Assert.Equal(0, errors);
+            }
+            finally { Application.logMessageReceived -= count; }
+        }
+
+        [Fact]
         public void UpgradeToClassFiveCostsTheTableAndShowsTheMaxTip()
         {
             MainScreen(2000);

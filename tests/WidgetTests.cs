@@ -248,6 +248,32 @@ namespace Tests
         }
 
         [Fact]
+        public void HyperTextKeepsEachColouredLinkApart()
+        {
+            MainScreen();
+            var go = new GameObject("hyper", typeof(RectTransform));
+            var hyper = go.AddComponent<HyperText>();
+            hyper.text = "<url=a color=#FF0000FF>one</url> and <url=b color=#00FF00FF>two</url>";
+            Assert.Equal("<color=#FF0000FF>one</color> and <color=#00FF00FF>two</color>", ((Text)hyper).text);
+        }
+
+        [Fact]
+        public void ButtonEffectGivesBackTheButtonsOwnSpriteAfterTwoActivations()
+        {
+            MainScreen();
+            var go = new GameObject("effect_btn", typeof(RectTransform), typeof(Image));
+            var own = Sprite.Create(new Texture2D(1, 1) { name = "own" }, new Rect(0, 0, 1, 1), Vector2.zero);
+            go.GetComponent<Image>().sprite = own;
+            go.AddComponent<Button>().image = go.GetComponent<Image>();
+            var effect = go.AddComponent<FennoDor.UIBase.UIButtonEffect>();
+            effect.ImgNormal = Sprite.Create(new Texture2D(1, 1) { name = "glow" }, new Rect(0, 0, 1, 1), Vector2.zero);
+            effect.Active = true;
+            effect.Active = true;
+            effect.Active = false;
+            Assert.Same(own, go.GetComponent<Image>().sprite);
+        }
+
+        [Fact]
         public void CameraFocusMovesTheSceneCameraToTheTargetAndBack()
         {
             MainScreen();

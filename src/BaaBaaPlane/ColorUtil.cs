@@ -7,15 +7,15 @@ namespace BaaBaaPlane
     {
         private static Dictionary<string, Color> _colorDic = new Dictionary<string, Color>();
         /// <summary>
-        /// A failed parse is cached too (with the fallback colour), so later lookups of the same
-        /// string return true. A null string throws on the dictionary lookup.
+        /// Only a successful parse is cached, so a cached string returns true. A null string throws
+        /// on the dictionary lookup.
         /// </summary>
         public static bool TryParseHtmlString(string htmlString, out Color color, bool cache = true)
         {
             if (!_colorDic.TryGetValue(htmlString, out color))
             {
                 bool result = ColorUtility.TryParseHtmlString(htmlString, out color);
-                if (cache)
+                if (cache && result)
                 {
                     // Add throws on a duplicate key, but this line is reached only when the key is
                     // absent.

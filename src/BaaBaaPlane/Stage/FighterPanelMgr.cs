@@ -38,6 +38,7 @@ namespace BaaBaaPlane.Stage
         private List<string> fighterDescriptions;
         private Coroutine showDesCoroutine = null;
         private Coroutine hideDesCoroutine = null;
+        private Coroutine updateUICoroutine = null;
 
         public GameObject guidUpgradeLayer;  //引导升级的layer
 
@@ -232,17 +233,22 @@ namespace BaaBaaPlane.Stage
             fighterBoard.AnimationState.AddAnimation(0, "ac_1", true, 1.07f);
             player.OnPlayerlevelUp();
             yield return new WaitForSeconds(1.1f);
-            setStarCount(player.playerClass, true);
-            // Class 5 is the cap and has no cost column, so the cost lookup has to be skipped
-            // there.
-            if (player.playerClass >= 5)
+            // A swipe during the animation has already drawn the new page, so the stars and the
+            // cost are updated only while the upgraded fighter is still shown.
+            if (pageViewPages.GameObjectLst[curPageIndex].GetComponentInChildren<FighterPagePlayer>() == player)
             {
-                levelUpBtn.gameObject.SetActive(false);
-                maxLevelTips.SetActive(true);
-            }
-            else
-            {
-                updateLevelUpNeedGolds();
+                setStarCount(player.playerClass, true);
+                // Class 5 is the cap and has no cost column, so the cost lookup has to be skipped
+                // there.
+                if (player.playerClass >= 5)
+                {
+                    levelUpBtn.gameObject.SetActive(false);
+                    maxLevelTips.SetActive(true);
+                }
+                else
+                {
+                    updateLevelUpNeedGolds();
+                }
             }
 
             levelUpBtn.interactable = fightBtn.interactable = true;
@@ -271,6 +277,12 @@ namespace BaaBaaPlane.Stage
                 starRoot.gameObject.SetActive(false);
             }
 
+            // A page change shortly before may still be about to show the stars and description.
+            if (updateUICoroutine != null)
+            {
+                StopCoroutine(updateUICoroutine);
+            }
+
             hideDesCoroutine = StartCoroutine(HideDescription());
         }
 
@@ -294,7 +306,7 @@ namespace BaaBaaPlane.Stage
 
             // Runs as a coroutine because the stars appear 0.34 seconds after the board animation
             // starts.
-            StartCoroutine(UpdateUI(focusPlayer));
+            updateUICoroutine = StartCoroutine(UpdateUI(focusPlayer));
         }
 
         private IEnumerator UpdateUI(FighterPagePlayer focusPlayer)

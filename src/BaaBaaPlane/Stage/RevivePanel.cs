@@ -171,7 +171,8 @@ namespace BaaBaaPlane.Stage
 
         void OnGiveUpBtn()
         {
-            // Giving up restores normal time and ends the run with 0.
+            // Giving up closes the panel, restores normal time and ends the run with 0.
+            this.dispose();
             Time.timeScale = 1;
             GameLogic.current.OnGameEnd(0f);
         }
