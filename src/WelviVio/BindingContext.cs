@@ -51,10 +51,11 @@ namespace WelviVio
             // stay in step.
             if (_assemblies == null)
             {
-                // Assemblies whose location contains "Editor" are dropped, so editor-only types
-                // never appear as model or command types.
+                // Emitted assemblies, which have no location, and assemblies whose location
+                // contains "Editor" are dropped, so editor-only types never appear as model or
+                // command types.
                 _assemblies = AppDomain.CurrentDomain.GetAssemblies()
-                    .Where(o => !o.Location.Contains("Editor"))         //识别一个编辑器程序集
+                    .Where(o => !o.IsDynamic && !o.Location.Contains("Editor"))         //识别一个编辑器程序集
                     .OrderBy(o => o.FullName)
                     .ToArray();
 

@@ -91,6 +91,7 @@ namespace WelviVio
                 // When a key appears more than once, the later line wins.
                 _config[collection[i].Groups[1].Value] = collection[i].Groups[2].Value;
             }
+            reader.Dispose();
 
             // Set only after a full load, so later calls return at once without reading again.
             _initialized = true;

@@ -27,6 +27,9 @@ namespace FennoDor.UIBase
             }
             set
             {
+                // A second activation keeps the sprites saved by the first.
+                if (value && _active)
+                    return;
                 _active = value;
                 if (_active)
                     OnValide();

@@ -108,9 +108,9 @@ namespace UnityEngine.UI
 		protected override void UpdateMaterial()
 		{
 			base.UpdateMaterial();
-			if (base.material != null)
+			if (this.material != null)
 			{
-				base.material.SetTexture("_DiffTex", this.diffText);
+				this.material.SetTexture("_DiffTex", this.diffText);
 				Debug.Log("FineImage UpdateMaterial.SetTexture:" + (this.diffText == null ? "NULL" : this.diffText.name));
 			}
 		}

@@ -415,9 +415,9 @@ namespace WelviVio.ScriptBinding
             if (c)
             {
                 this.currentStateInfo = stateInfo;
-                // The value passed as "length" is stateInfo.speed. Enter reports shortNameHash
-                // while exit reports fullPathHash, so the two hashes differ for the same state.
-                c.OnAnimatorStateEnter(this, stateInfo.shortNameHash, stateInfo.speed);
+                // Enter and exit both report shortNameHash, so the two hashes match for the same
+                // state.
+                c.OnAnimatorStateEnter(this, stateInfo.shortNameHash, stateInfo.length);
             }
         }
 
@@ -427,7 +427,7 @@ namespace WelviVio.ScriptBinding
             if (c)
             {
                 this.currentStateInfo = stateInfo;
-                c.OnAnimatorStateExit(this, stateInfo.fullPathHash);
+                c.OnAnimatorStateExit(this, stateInfo.shortNameHash);
             }
         }
     }
