@@ -517,28 +517,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CameraFocusMovesTheSceneCameraToTheTargetAndBack()
-        {
-            MainScreen();
-            var rig = new GameObject("rig");
-            new GameObject("scene_camera", typeof(Camera)).transform.SetParent(rig.transform, false);
-            var target = new GameObject("target").transform;
-            target.position = new Vector3(5, 5, 0);
-            var cameras = Services.GetService<TKCameraManager>();
-            cameras.InitSceneCamera(rig);
-            bool ended = false;
-            cameras.CamExitMovingEvt += () => ended = true;
-
-            cameras.CameraFocusTarget(target, 10f);
-            Engine.Step();
-            Assert.Equal(10f, Vector3.Distance(rig.transform.position, target.position), 3);
-            Engine.Run(1.2f);
-            Assert.True(ended);
-            Assert.Equal(Vector3.zero, rig.transform.position);
-        }
-
-        [Fact]
-        public void CameraFocusEndsWhereTheFirstFocusBeganAndHandsBackToAnEnabledBaseController()
+        public void CameraFocusMovesTheSceneCameraToTheTargetAndBackToWhereTheFirstFocusBegan()
         {
             MainScreen();
             var rig = new GameObject("rig");
@@ -569,10 +548,14 @@ namespace Tests
             Engine.Run(1f);
             Assert.Equal(Vector3.zero, rig.transform.position);
             Assert.Equal(Quaternion.identity, rig.transform.rotation);
+            bool ended = false;
+            cameras.CamExitMovingEvt += () => ended = true;
             cameras.CameraFocusTarget(target, 10f);
             Engine.Step();
+            Assert.Equal(10f, Vector3.Distance(rig.transform.position, target.position), 3);
             cameras.CameraFocusTarget(target, 4f);
             Engine.Run(1.5f);
+            Assert.True(ended);
             Assert.Equal(Vector3.zero, rig.transform.position);
         }
 
