@@ -254,7 +254,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WaitingOverlayStaysUntilEveryShowIsDisposed()
+        public void WaitingOverlayStaysUntilEveryShowIsDisposedOrTheLatestTimeout()
         {
             MainScreen();
             Waiting.NotifyShow();
@@ -274,12 +274,8 @@ namespace Tests
             Assert.True(Shows("loading_p"));
             Engine.Run(1f);
             Assert.False(Shows("loading_p"));
-        }
 
-        [Fact]
-        public void WaitingTimeoutOfAFinishedRequestLeavesALaterRequestOpen()
-        {
-            MainScreen();
+            // The timeout of a nested request already disposed leaves a later request open.
             Waiting.NotifyShow(0.1f, 1f);
             Waiting.NotifyShow(0.1f, 1f);
             Waiting.NotifyDispose();
